@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace Solvavan.Forms.UI.CustomControls
+{
+    public class CustomEntry : Entry
+    {
+        public CustomEntry() { }
+    }
+}
