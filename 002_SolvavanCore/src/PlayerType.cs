@@ -13,6 +13,7 @@ namespace Solvavan.Core
         Apple,
         Youhole,
         Deezer,
-        Pandora
+        Pandora,
+        NEWPLAYER
     }
 }

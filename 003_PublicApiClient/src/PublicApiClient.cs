@@ -14,7 +14,7 @@ namespace PublicApi.Client
     public class PublicApiClient
     {
         private HttpClient _httpClient;
-        private static string BASE_API_URI = Up("gssor9..`oh-``ltrhb-mds.`oh.");
+        private static string BASE_API_URI => Environment.GetEnvironmentVariable("SOLVAVAN_API_URI") ?? Up("gssor9..`oh-``ltrhb-mds.`oh.");
 
         private string _accessToken;
         private string _refreshToken;

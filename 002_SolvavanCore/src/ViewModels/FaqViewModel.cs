@@ -6,7 +6,6 @@
  */
 using System;
 using System.Threading.Tasks;
-using Solvavan.Core.Models;
 using Solvavan.Core.Services;
 using Solvavan.Core.ViewModels.Base;
 using MvvmCross.Commands;

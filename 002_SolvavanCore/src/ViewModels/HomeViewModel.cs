@@ -7,7 +7,6 @@
  * players or playlists, request Google access and record answers to the rating prompt. Most
  * background work swallows its own exceptions, so a failure leaves SharedData as it was.
  */
-using Solvavan.Core.Helpers;
 using Solvavan.Core.Model;
 using Solvavan.Core.Model.ClientMessages;
 using Solvavan.Core.ViewModels.Base;
@@ -21,7 +20,6 @@ using PrivateApi.Client;
 using PrivateApi.Domain.DTOs.Playlist;
 using System;
 using System.Threading;
-using Solvavan.Core.Model.Messages;
 using PublicApi.Domain.DTOs.Main;
 using PublicApi.Domain.DTOs.PlatformListening;
 using Plugin.Settings;

@@ -11,7 +11,6 @@ using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using Solvavan.Core.ViewModels.Base;
 using Solvavan.Core.Services;
-using PublicApi.Domain.DTOs.Levels;
 
 namespace Solvavan.Core.ViewModels
 {

@@ -14,8 +14,6 @@ using System.Text;
 using Solvavan.Core.Services;
 using Solvavan.Core.ViewModels.Base;
 using PublicApi.Domain.DTOs.Profile;
-using Solvavan.Core.Models.Profile;
-using Solvavan.Core.Helpers;
 using System.Threading.Tasks;
 using System.Net.Http;
 using PublicApi.Client;

@@ -15,9 +15,7 @@ using System.Threading.Tasks;
 using System.Net.Http;
 using MvvmCross.Commands;
 using System.Collections.ObjectModel;
-using Solvavan.Core.Settings;
 
-using Solvavan.Core.Helpers;
 using Solvavan.Core.ViewModels.Base;
 using PublicApi.Client;
 using Solvavan.Core.Services;
