@@ -6,7 +6,6 @@ using Solvavan.Core.ViewModels;
 
 namespace Solvavan.Forms.UI.Pages
 {
-	[XamlFilePath ( "Pages\\FaqView.xaml" )]
 	[MvxContentPagePresentation ( NoHistory = true )]
 	public partial class FaqView : MvxContentPageBaseMusic<FaqViewModel>
 	{

@@ -43,7 +43,7 @@ namespace Solvavan.Forms.UI.Pages
             {
                 var previousLabel = labels[e.PreviousPosition];
                 AnimationEffect.SetDuration(previousLabel, 500);
-                AnimationEffect.SetInterpolator(previousLabel, Effects.AnimationEffect.Interpolator.CustomEase);
+                AnimationEffect.SetInterpolator(previousLabel, AnimationEffect.Interpolator.CustomEase);
                 AnimationEffect.SetFadeTo(previousLabel, 0);
                 AnimationEffect.SetTranslateXTo(previousLabel, 0);
                 AnimationEffect.SetStartDelay(previousLabel, 0);
@@ -51,7 +51,7 @@ namespace Solvavan.Forms.UI.Pages
                 
                 var currentLabel = labels[e.CurrentPosition];
                 AnimationEffect.SetDuration(currentLabel, 9000);
-                AnimationEffect.SetInterpolator(currentLabel, Effects.AnimationEffect.Interpolator.CustomEase);
+                AnimationEffect.SetInterpolator(currentLabel, AnimationEffect.Interpolator.CustomEase);
                 AnimationEffect.SetFadeTo(currentLabel, 1);
                 AnimationEffect.SetTranslateXTo(currentLabel, 0.05);
                 AnimationEffect.SetStartDelay(currentLabel, 200);
@@ -91,7 +91,7 @@ namespace Solvavan.Forms.UI.Pages
             var firstLable = labels[0];
             
             AnimationEffect.SetDuration(firstLable, 9000);
-            AnimationEffect.SetInterpolator(firstLable, Effects.AnimationEffect.Interpolator.CustomEase);
+            AnimationEffect.SetInterpolator(firstLable, AnimationEffect.Interpolator.CustomEase);
             AnimationEffect.SetFadeTo(firstLable, 1);
             AnimationEffect.SetTranslateXTo(firstLable, 0.05);
             AnimationEffect.SetStartDelay(firstLable, 200);

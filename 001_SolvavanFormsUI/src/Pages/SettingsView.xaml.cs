@@ -1,6 +1,5 @@
 using System;
 using Solvavan.Core.ViewModels;
-using Solvavan.Core.ViewModels.Components;
 using Solvavan.Forms.UI.CustomControls;
 using MvvmCross.Forms.Presenters.Attributes;
 using Xamarin.Forms;

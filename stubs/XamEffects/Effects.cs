@@ -1,0 +1,68 @@
+// Stand-in for the XamEffects package: the attached properties of its touch effects. They only
+// keep their values; on a tap the phone runs GetTap(view) with GetTapParameter(view).
+namespace XamEffects
+{
+    using System.Windows.Input;
+    using Xamarin.Forms;
+
+    public static class Commands
+    {
+        public static readonly BindableProperty TapProperty =
+            BindableProperty.CreateAttached("Tap", typeof(ICommand), typeof(Commands), null);
+
+        public static readonly BindableProperty TapParameterProperty =
+            BindableProperty.CreateAttached("TapParameter", typeof(object), typeof(Commands), null);
+
+        public static ICommand GetTap(BindableObject view)
+        {
+            return (ICommand)view.GetValue(TapProperty);
+        }
+
+        public static void SetTap(BindableObject view, ICommand value)
+        {
+            view.SetValue(TapProperty, value);
+        }
+
+        public static object GetTapParameter(BindableObject view)
+        {
+            return view.GetValue(TapParameterProperty);
+        }
+
+        public static void SetTapParameter(BindableObject view, object value)
+        {
+            view.SetValue(TapParameterProperty, value);
+        }
+    }
+
+    public static class TouchEffect
+    {
+        public static readonly BindableProperty ColorProperty =
+            BindableProperty.CreateAttached("Color", typeof(Color), typeof(TouchEffect), Color.Default);
+
+        public static Color GetColor(BindableObject view)
+        {
+            return (Color)view.GetValue(ColorProperty);
+        }
+
+        public static void SetColor(BindableObject view, Color value)
+        {
+            view.SetValue(ColorProperty, value);
+        }
+    }
+
+    public static class EffectsConfig
+    {
+        public static readonly BindableProperty ChildrenInputTransparentProperty =
+            BindableProperty.CreateAttached("ChildrenInputTransparent", typeof(bool), typeof(EffectsConfig), false);
+
+        public static bool GetChildrenInputTransparent(BindableObject view)
+        {
+            return (bool)view.GetValue(ChildrenInputTransparentProperty);
+        }
+
+        public static void SetChildrenInputTransparent(BindableObject view, bool value)
+        {
+            view.SetValue(ChildrenInputTransparentProperty, value);
+        }
+    }
+}
