@@ -55,6 +55,9 @@ namespace MvvmCross.Forms.Bindings
             if (type.GetField(target + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)?.GetValue(null) is BindableProperty property)
             {
                 element.SetBinding(property, new Binding(path, mode));
+                // As in MvvmCross, the binding applies when the binding context arrives, so a
+                // literal value that the XAML sets after Bi.nd does not outlast it.
+                element.BindingContextChanged += (sender, args) => element.SetBinding(property, new Binding(path, mode));
                 return;
             }
 
