@@ -26,6 +26,9 @@ namespace Solvavan.Core
         private bool showHint;
         private int hitnCount;
         private string statusDescription;
+        private bool isPlayingOurSong;
+        private string playingArtist;
+        private string playingTrack;
 
         public SharedCoreData()
         {
@@ -152,9 +155,24 @@ namespace Solvavan.Core
             set => SetProperty(ref isPlayingService, value);
         }
 
-        public bool IsPlayingOurSong { get; set; }
-        public string PlayingArtist { get; set; }
-        public string PlayingTrack { get; set; }
+        public bool IsPlayingOurSong
+        {
+            get => isPlayingOurSong;
+            set => SetProperty(ref isPlayingOurSong, value);
+        }
+
+        public string PlayingArtist
+        {
+            get => playingArtist;
+            set => SetProperty(ref playingArtist, value);
+        }
+
+        public string PlayingTrack
+        {
+            get => playingTrack;
+            set => SetProperty(ref playingTrack, value);
+        }
+
         public int WorkPhonesCount { get; set; }
         public bool IsViewWorkPhonesCount { get; set; }
 

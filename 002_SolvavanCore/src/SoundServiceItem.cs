@@ -12,6 +12,7 @@ namespace Solvavan.Core
     public class SoundServiceItem : MvxNotifyPropertyChanged
     {
         private bool expanded;
+        private bool isActive;
         private double progress = 1;
         private string limitExceededText;
         private bool isLimitExceeded;
@@ -38,7 +39,11 @@ namespace Solvavan.Core
 
         public PlaylistGenre LastSelectedGenre { get; set; }
 
-        public bool IsActive { get; set; }
+        public bool IsActive
+        {
+            get => isActive;
+            set => SetProperty(ref isActive, value);
+        }
 
         public bool ShowDiagram { get; set; }
 

@@ -152,7 +152,8 @@ public class Store
     {
         var today = DateTime.UtcNow.Date;
         var before = me.Seconds.GetValueOrDefault((song.Platform, today));
-        me.Seconds[(song.Platform, today)] = before + song.PlayedSeconds;
+        // Today's time counts up to the daily limit, so the app sees at most 480 minutes.
+        me.Seconds[(song.Platform, today)] = Math.Min(before + song.PlayedSeconds, DailyLimitSeconds);
         if (me.ActiveDays.Add(today))
         {
             Credit(me, "Bonus", Bonus("DayActivityBonus"));

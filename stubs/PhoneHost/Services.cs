@@ -272,9 +272,23 @@ namespace PhoneHost
             this.phone.Note($"opens the notification settings of {type}");
         }
 
+        /// <summary>
+        /// The player plays the playlist's first track, and the phone reports it as now playing.
+        /// </summary>
         public void OpenPlaylistInMusicService(PlayerType type, PlaylistStreamDataDTO playlist)
         {
             this.phone.Note($"{type} plays {playlist.Genre} playlist {playlist.Uri} ({playlist.Tracks?.Count ?? 0} tracks)");
+            var data = Mvx.IoCProvider.Resolve<ISharedDataService>().SharedData;
+            var track = playlist.Tracks?.FirstOrDefault();
+            foreach (var item in data.SoundServiceItems)
+            {
+                item.IsActive = item.Type == type;
+            }
+
+            data.PlayingArtist = track?.Artist;
+            data.PlayingTrack = track?.Title;
+            data.IsPlayingOurSong = track != null;
+            data.IsPlayingService = true;
         }
 
         public void StartMusicService(PlayerType type)
