@@ -17,14 +17,14 @@ namespace Solvavan.Tests
         public string Screen { get; private set; }
 
         /// <summary>Starts the app anew, as after a restart of the phone; fresh forgets all settings.</summary>
-        public string Start(bool fresh = false)
+        public string Start(bool fresh = false, string server = null)
         {
             Phone?.Dispose();
             if (fresh)
             {
                 File.Delete(SettingsFile);
             }
-            Environment.SetEnvironmentVariable("SOLVAVAN_API_URI", Server.Address);
+            Environment.SetEnvironmentVariable("SOLVAVAN_API_URI", server ?? Server.Address);
             Environment.SetEnvironmentVariable("SOLVAVAN_SETTINGS_FILE", SettingsFile);
             Phone = new Phone();
             return Screen = Phone.Start();
