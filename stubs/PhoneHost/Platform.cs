@@ -86,7 +86,7 @@ namespace PhoneHost
 
         public IIsolatedStorageFile GetUserStoreForApplication()
         {
-            throw new NotSupportedException("The phone stand-in has no isolated storage");
+            return new IsolatedStorage(Path.Combine(Path.GetTempPath(), "solvavan-phone-store"));
         }
 
         public void OpenUriAction(Uri uri)
@@ -149,6 +149,50 @@ namespace PhoneHost
         {
             this.timer?.Dispose();
             this.timer = null;
+        }
+    }
+
+    /// <summary>
+    /// The app's own storage (where Forms caches downloaded images): a folder under the temp folder.
+    /// </summary>
+    internal class IsolatedStorage : IIsolatedStorageFile
+    {
+        private readonly string root;
+
+        public IsolatedStorage(string root)
+        {
+            this.root = root;
+        }
+
+        public Task CreateDirectoryAsync(string path)
+        {
+            Directory.CreateDirectory(Path.Combine(this.root, path));
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> GetDirectoryExistsAsync(string path)
+        {
+            return Task.FromResult(Directory.Exists(Path.Combine(this.root, path)));
+        }
+
+        public Task<bool> GetFileExistsAsync(string path)
+        {
+            return Task.FromResult(File.Exists(Path.Combine(this.root, path)));
+        }
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
+        {
+            return Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Path.Combine(this.root, path))));
+        }
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+        {
+            return this.OpenFileAsync(path, mode, access, FileShare.Read);
+        }
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            return Task.FromResult<Stream>(new FileStream(Path.Combine(this.root, path), mode, access, share));
         }
     }
 
