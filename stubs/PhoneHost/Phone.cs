@@ -159,7 +159,12 @@ namespace PhoneHost
                 ioc.RegisterSingleton<IMvxMainThreadDispatcher>(this.main);
                 ioc.RegisterSingleton<IMvxNavigationService>(new MvxNavigationService());
                 this.FormsApplication = new FormsApp();
-                this.FormsApplication.PageAppearing += (sender, page) => page.IsPlatformEnabled = true;
+                this.FormsApplication.PageAppearing += (sender, page) =>
+                {
+                    // A phone's renderer gives the page the screen's size.
+                    page.IsPlatformEnabled = true;
+                    page.Layout(new Rectangle(0, 0, 360, 640));
+                };
                 ioc.RegisterSingleton<IMvxViewPresenter>(new CustomFormsPresenter(this));
                 ioc.RegisterSingleton<IMessageService>(new MessageService(this));
                 ioc.RegisterSingleton<IDialogService>(new DialogService(this));
