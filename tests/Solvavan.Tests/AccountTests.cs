@@ -153,6 +153,9 @@ namespace Solvavan.Tests
 
             var screen = Open("Achievements");
             var achievements = (AchievementsViewModel)Page.BindingContext;
+            Assert.DoesNotContain("Next level in", screen);
+            achievements.LevelExpandedCommand.Execute();
+            screen = phone.WaitFor("Next level in");
 
             Assert.Contains("Level" + Environment.NewLine + "1" + Environment.NewLine + "Next level in 890 points", screen);
             Assert.Contains("Completed" + Environment.NewLine + "1/20", screen);
@@ -165,8 +168,7 @@ namespace Solvavan.Tests
             Assert.Equal(week, achievements.ActivityItems.Select(d => d.Day));
             Assert.True(achievements.ActivityItems[((int)DateTime.UtcNow.DayOfWeek + 6) % 7].HasActivity);
             achievements.ExpandDetailsCommand.Execute();
-            achievements.LevelExpandedCommand.Execute();
-            Assert.True(achievements.DetailsExpanded && achievements.LevelExpanded);
+            Assert.True(achievements.DetailsExpanded);
         }
 
         [Fact]
