@@ -252,6 +252,9 @@ namespace PhoneHost
                 case "type" when target is InputView input:
                     input.Text = words.Length > 2 ? words[2] : string.Empty;
                     break;
+                case "enter" when target is Entry entry:
+                    entry.SendCompleted();
+                    break;
                 case "pick" when target is Picker picker && words.Length > 2 && int.TryParse(words[2], out var index):
                     picker.SelectedIndex = index;
                     break;
@@ -260,6 +263,7 @@ namespace PhoneHost
                     break;
                 case "tap":
                 case "type":
+                case "enter":
                 case "pick":
                     this.Note($"no element {string.Join(" ", words.Skip(1))} to {words[0]} on this screen");
                     break;
@@ -268,7 +272,7 @@ namespace PhoneHost
                     this.Note("no dialog is open");
                     break;
                 default:
-                    this.Note("commands: tap N, type N text, pick N index, back, yes, no, quit");
+                    this.Note("commands: tap N, type N text, enter N, pick N index, back, yes, no, quit");
                     break;
             }
         }
