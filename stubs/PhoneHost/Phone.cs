@@ -188,7 +188,7 @@ namespace PhoneHost
         {
             var start = this.clock.Elapsed;
             while (this.clock.Elapsed - start < Longest
-                && (!this.main.IsIdle || Interlocked.Read(ref this.requests) > 0
+                && (!this.main.IsIdle || Interlocked.Read(ref this.requests) > 0 || ThreadPool.PendingWorkItemCount > 0
                     || this.clock.ElapsedTicks - Interlocked.Read(ref this.lastActivity) < Quiet.TotalSeconds * Stopwatch.Frequency))
             {
                 Thread.Sleep(20);
