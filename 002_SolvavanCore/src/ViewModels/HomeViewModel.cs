@@ -216,6 +216,7 @@ namespace Solvavan.Core.ViewModels
                     #region General info
 
                     SharedData.Balance = responseMain.TotalBalance;
+                    SharedData.SynchronizeAnimatedBalance();
                     SharedData.Level = responseMain.Level;
                     SharedData.IsDetectedVPN = responseMain.IsVpn;
 
