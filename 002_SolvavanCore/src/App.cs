@@ -1,7 +1,7 @@
 /*
  * The app itself: registers the Core's own services and picks the first screen. Onboarding is
- * shown while its flag is set, then Home for a signed-in user, else Login. Each start also asks
- * Home to send the app-start state once.
+ * shown while its flag is set, then Home for a signed-in user whose device passed its check, else
+ * Login. Each start also asks Home to send the app-start state once.
  */
 namespace Solvavan.Core
 {
@@ -23,7 +23,7 @@ namespace Solvavan.Core
             {
                 RegisterAppStart<OnboardingViewModel>();
             }
-            else if (Mvx.IoCProvider.Resolve<IApiService>().IsAuthenticatedUser())
+            else if (Mvx.IoCProvider.Resolve<IApiService>().IsAuthenticatedUser() && Mvx.IoCProvider.Resolve<IApiService>().IsAuthenticatedDevice())
             {
                 RegisterAppStart<HomeViewModel>();
             }

@@ -97,7 +97,7 @@ public static class Server
                 default:
                     if (string.IsNullOrWhiteSpace(r.Login) || !r.Login.Contains('@') || string.IsNullOrEmpty(r.Password)) return Fail(1400, "Enter an email and a password");
                     account = store.Find(r.Login) ?? store.Create(r.Login, r.Password);
-                    if (account.Password != r.Password) return Fail(1414, "A user with this email already exists");
+                    if (account.Password != r.Password) return Fail(1414, "This email is registered with another password");
                     break;
             }
             return Results.Ok(store.Issue(account, null));

@@ -101,7 +101,7 @@ namespace Solvavan.Tests
             var screen = phone.Do($"tap {password + 1}");
             Assert.Contains(Toast("LoginEmailAndOrPassEmpty"), screen);
             phone.Do($"type {password} wrong");
-            var reason = "* toast: A user with this email already exists" + Environment.NewLine;
+            var reason = "* toast: This email is registered with another password" + Environment.NewLine;
             screen = Shows(phone.Do($"enter {password}"), reason);
             Assert.Contains(reason, screen);
             Assert.Contains("== LoginView ==", screen);
@@ -125,7 +125,7 @@ namespace Solvavan.Tests
         }
 
         [Fact]
-        public void ADeviceBoundToAnotherAccountShowsThatAccountAndStays()
+        public void ADeviceBoundToAnotherAccountShowsThatAccountAndStaysOnLoginAfterARestart()
         {
             Open("shared-1");
             Assert.Contains("== HomeView ==", Shows(SignUp("owner@test.io", "secret", "secret"), "== HomeView =="));
@@ -137,6 +137,7 @@ namespace Solvavan.Tests
             Assert.Contains(dialog, screen);
             Assert.Contains("== LoginView ==", screen);
             Assert.Equal(2, Busy(screen));
+            Assert.Contains("== LoginView ==", Open("shared-1", fresh: false));
         }
     }
 }
