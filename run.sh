@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the app on the phone stand-in, against the backend stand-in (started here unless one
 # already listens on the port). The phone prints each screen as text and reads commands from
-# standard input, one a line: tap N, type N text, enter N, pick N index, back, yes, no, quit.
+# standard input, one a line: tap N, type N text, enter N, pick N index, back, next, yes, no, quit.
 # The phone's settings (onboarding done, tokens, hints, language) are kept in SOLVAVAN_SETTINGS_FILE
 # across runs; the backend keeps its accounts only while it runs. "./run.sh --fresh" forgets them.
 set -euo pipefail

@@ -22,6 +22,7 @@ namespace Solvavan.Core
         private bool isViewEnjoyDialog;
         private bool isDetectedVPN;
         private bool isPlayingService;
+        private bool isEnabledBalanceAnimation;
         private decimal animatedBalance;
         private bool showHint;
         private int hitnCount;
@@ -89,7 +90,11 @@ namespace Solvavan.Core
 
         public int PointDuration { get; set; }
 
-        public bool IsEnabledBalanceAnimation { get; set; }
+        public bool IsEnabledBalanceAnimation
+        {
+            get => isEnabledBalanceAnimation;
+            set => SetProperty(ref isEnabledBalanceAnimation, value);
+        }
 
         public int Level
         {

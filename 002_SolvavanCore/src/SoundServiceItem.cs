@@ -13,6 +13,7 @@ namespace Solvavan.Core
     {
         private bool expanded;
         private bool isActive;
+        private bool showDiagram;
         private double progress = 1;
         private string limitExceededText;
         private bool isLimitExceeded;
@@ -45,7 +46,11 @@ namespace Solvavan.Core
             set => SetProperty(ref isActive, value);
         }
 
-        public bool ShowDiagram { get; set; }
+        public bool ShowDiagram
+        {
+            get => showDiagram;
+            set => SetProperty(ref showDiagram, value);
+        }
 
         public bool Expanded
         {

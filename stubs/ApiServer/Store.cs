@@ -172,7 +172,7 @@ public class Store
         Settle(me);
     }
 
-    public static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
+    public static bool Same(string a, string b) => string.Equals((a ?? "").Trim(), (b ?? "").Trim(), StringComparison.OrdinalIgnoreCase);
 
     /// <summary>Grants the level, withdrawal and activity achievements now reached, once each,
     /// and the referral bonuses when a referred user reaches the required level.</summary>

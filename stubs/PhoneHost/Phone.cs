@@ -35,6 +35,7 @@ namespace PhoneHost
         private readonly MeterListener http = new MeterListener();
         private readonly List<string> notes = new List<string>();
         private readonly List<Prompt> prompts = new List<Prompt>();
+        private PlayerPlatformService player;
         private long lastActivity;
         private long requests;
 
@@ -170,7 +171,7 @@ namespace PhoneHost
                 ioc.RegisterSingleton<IDialogService>(new DialogService(this));
                 ioc.RegisterSingleton<IJobService>(new JobService(this));
                 ioc.RegisterSingleton<IDevicePropertiesService>(new DevicePropertiesService());
-                ioc.RegisterSingleton<IPlayerPlatformService>(new PlayerPlatformService(this));
+                ioc.RegisterSingleton<IPlayerPlatformService>(this.player = new PlayerPlatformService(this));
                 ioc.RegisterSingleton<IMemoryService>(new MemoryService());
                 ioc.RegisterSingleton<ILocalizationService>(new PhoneLocalizationService());
                 new Solvavan.Core.App().Initialize();
@@ -266,6 +267,9 @@ namespace PhoneHost
                 case "back":
                     this.Back();
                     break;
+                case "next":
+                    this.player.Next();
+                    break;
                 case "tap":
                 case "type":
                 case "enter":
@@ -277,7 +281,7 @@ namespace PhoneHost
                     this.Note("no dialog is open");
                     break;
                 default:
-                    this.Note("commands: tap N, type N text, enter N, pick N index, back, yes, no, quit");
+                    this.Note("commands: tap N, type N text, enter N, pick N index, back, next, yes, no, quit");
                     break;
             }
         }

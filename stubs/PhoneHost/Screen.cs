@@ -1,5 +1,6 @@
 // Phone stand-in: the phone's screen and touch, as text. It prints the visible page in tree order:
-// its name and title bar, labels' text, and a number for each element that takes a tap or input.
+// its name and title bar, labels' text, progress rings and star rows, and a number for each element
+// that takes a tap or input.
 // Lists and carousels get their items built from their templates, since no renderer realizes them
 // here, and the app's expand effects give their views the expanded or collapsed height at once.
 namespace PhoneHost
@@ -10,6 +11,7 @@ namespace PhoneHost
     using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Text;
+    using Solvavan.Forms.UI.CustomControls;
     using Solvavan.Forms.UI.Effects;
     using Xamarin.Forms;
     using Commands = XamEffects.Commands;
@@ -99,6 +101,10 @@ namespace PhoneHost
                     return $"{picker.Title} {selected} ({options})".TrimStart();
                 case ActivityIndicator indicator when indicator.IsRunning:
                     return "(busy)";
+                case EProgressBar bar when bar.Opacity > 0:
+                    return $"progress {(double)bar.GetValue(EProgressBar.ProgressProperty):0%}";
+                case CustomStarLayout stars:
+                    return $"{stars.StarsCount} stars";
                 default:
                     return null;
             }

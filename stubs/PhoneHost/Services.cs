@@ -1,9 +1,11 @@
 // Phone stand-in: the services that a phone head hands in to the app, played plainly. Toasts,
 // dialogs and what would open another app are printed on the text screen; a dialog that needs an
-// answer asks for it there and makes its call through the app's own services.
+// answer asks for it there and makes its call through the app's own services. The player plays
+// the opened playlist and, as a platform's music service does, reports its songs to the backend.
 namespace PhoneHost
 {
     using System;
+    using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
     using System.Linq;
@@ -15,9 +17,11 @@ namespace PhoneHost
     using Plugin.Settings;
     using PrivateApi.Domain.DTOs.InstanceState;
     using PrivateApi.Domain.DTOs.Playlist;
+    using PrivateApi.Domain.DTOs.Track;
     using PublicApi.Client;
     using Solvavan.Core;
     using Solvavan.Core.Services;
+    using Solvavan.Core.Songs;
     using Solvavan.Core.ViewModels;
     using Solvavan.Forms.UI.Services;
 
@@ -248,6 +252,10 @@ namespace PhoneHost
     internal class PlayerPlatformService : IPlayerPlatformService
     {
         private readonly Phone phone;
+        private readonly object gate = new object();
+        private List<TrackDTO> tracks = new List<TrackDTO>();
+        private int index;
+        private PlayerSong current;
 
         public PlayerPlatformService(Phone phone)
         {
@@ -262,6 +270,8 @@ namespace PhoneHost
             return CrossSettings.Current.GetValueOrDefault("player_ready_" + player, true);
         }
 
+        private static IApiService Api => Mvx.IoCProvider.Resolve<IApiService>();
+
         public void OpenSettingsNotificationListener()
         {
             this.phone.Note("opens the notification access settings");
@@ -273,27 +283,105 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// The player plays the playlist's first track, and the phone reports it as now playing.
+        /// The player starts the playlist's first track.
         /// </summary>
         public void OpenPlaylistInMusicService(PlayerType type, PlaylistStreamDataDTO playlist)
         {
             this.phone.Note($"{type} plays {playlist.Genre} playlist {playlist.Uri} ({playlist.Tracks?.Count ?? 0} tracks)");
-            var data = Mvx.IoCProvider.Resolve<ISharedDataService>().SharedData;
-            var track = playlist.Tracks?.FirstOrDefault();
-            foreach (var item in data.SoundServiceItems)
+            lock (this.gate)
             {
-                item.IsActive = item.Type == type;
+                this.tracks = playlist.Tracks ?? new List<TrackDTO>();
+                this.index = 0;
+                this.Play(type, null);
             }
+        }
 
-            data.PlayingArtist = track?.Artist;
-            data.PlayingTrack = track?.Title;
-            data.IsPlayingOurSong = track != null;
-            data.IsPlayingService = true;
+        /// <summary>
+        /// The phone's "next": the song that plays ends and the playlist's next track plays; after
+        /// the last one, the playlist ends.
+        /// </summary>
+        public void Next()
+        {
+            lock (this.gate)
+            {
+                var previous = this.current;
+                if (previous == null)
+                {
+                    this.phone.Note("next: nothing plays");
+                    return;
+                }
+
+                previous.End();
+                this.index++;
+                this.Play(previous.Type, previous);
+            }
         }
 
         public void StartMusicService(PlayerType type)
         {
             this.phone.Note($"starts {type}");
+        }
+
+        /// <summary>
+        /// Plays the track at the index, if there is one, as the platform's music service sees
+        /// it: asks the backend whether it counts, shows it as now playing and uploads the state
+        /// with the song that ended.
+        /// </summary>
+        private void Play(PlayerType type, Song previous)
+        {
+            var track = this.index < this.tracks.Count ? this.tracks[this.index] : null;
+            this.current = track == null ? null : new PlayerSong(type, track);
+            if (track != null)
+            {
+                var check = Api.CheckOurSongAsync(track.Title, track.Artist, track.AlbumTitle).GetAwaiter().GetResult();
+                this.current.Status = check.Success() && check.Value != null ? Song.SongStatus.OurSong : Song.SongStatus.NotOurSong;
+            }
+
+            var data = Mvx.IoCProvider.Resolve<ISharedDataService>().SharedData;
+            foreach (var item in data.SoundServiceItems)
+            {
+                item.IsActive = track != null && item.Type == type;
+            }
+
+            data.PlayingArtist = this.current?.Artist;
+            data.PlayingTrack = this.current?.Track;
+            data.IsPlayingOurSong = this.current?.Status == Song.SongStatus.OurSong;
+            data.IsPlayingService = track != null;
+            data.IsEnabledBalanceAnimation = data.IsPlayingOurSong;
+
+            var state = Api.SendStateAsync(this.current, previous).GetAwaiter().GetResult();
+            if (state.Success() && state.Value != null)
+            {
+                data.Balance = state.Value.TotalBalance;
+                data.SynchronizeAnimatedBalance();
+            }
+            else
+            {
+                this.phone.Note("the state upload failed: " + (state.GetErrorReason() ?? "error " + state.HttpStatus));
+            }
+        }
+    }
+
+    /// <summary>
+    /// A track of the opened playlist as the phone's player plays it, timed by its stopwatch.
+    /// </summary>
+    internal class PlayerSong : Song
+    {
+        public PlayerSong(PlayerType type, TrackDTO track)
+        {
+            this.Type = type;
+            this.Track = track.Title;
+            this.Artist = track.Artist;
+            this.Album = track.AlbumTitle;
+            this.Duration = 180000;
+            this.Playing = true;
+            this.SW.Start();
+        }
+
+        public void End()
+        {
+            this.SW.Stop();
+            this.Playing = false;
         }
     }
 

@@ -159,7 +159,7 @@ namespace Solvavan.Tests
 
             Assert.Contains("Level" + Environment.NewLine + "1" + Environment.NewLine + "Next level in 890 points", screen);
             Assert.Contains("Completed" + Environment.NewLine + "1/20", screen);
-            Assert.Single(Page.FindByName<CustomStarLayout>("levelStarsLayout").Children);
+            Assert.Single(screen.Split('\n'), line => line == "1 stars");
             Assert.Single(Page.FindByName<CustomStarLayout>("achievementMedalLayout").Children);
             Assert.Contains("You reached level 1 and got a 100 pts bonus.", phone.Do("tap 1"));
             Assert.Contains("Reach level 2 to get a 200 pts bonus.", phone.Do("tap 2"));

@@ -61,9 +61,9 @@ namespace Solvavan.Tests
         }
 
         /// <summary>A call on the server's own routes, with a user's token or the device's code.</summary>
-        private JsonElement Call(string path, string token, object body)
+        private JsonElement Call(string path, string token, object body, string server = null)
         {
-            var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, phone.Server.Address + path);
+            var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, (server ?? phone.Server.Address) + path);
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token ?? "none");
             request.Content = body == null ? null : new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
             return JsonDocument.Parse(Http.Send(request).EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result).RootElement;
@@ -220,6 +220,51 @@ namespace Solvavan.Tests
             phone.Start();
             Assert.Contains("Spotify is not ready to count your listening.", phone.Tap("BorderView"));
             Assert.Contains("== FaqSootifyView ==", phone.Tap("Open FAQ"));
+        }
+
+        [Fact]
+        public void ThePlayerEarnsOnHomeWhatTheBackendCreditsForTheSongsPlayedLongEnough()
+        {
+            var (server, address) = ApiServerFixture.Start("--MinListenSeconds", "2");
+            try
+            {
+                // Another account earns a plan's points and promotes a second Pop track on Spotify.
+                var token = Call("auth", null, new { Login = "home-promoter@home.io", Password = "secret" }, address).GetProperty("AccessToken").GetString();
+                var code = Call("auth/device", token, new { AndroidId = "home-promoter" }, address).GetProperty("AuthCode").GetString();
+                for (var i = 0; i < 100; i++)
+                {
+                    Call("device/state", code, Finished("Morning Drive", 2), address);
+                }
+                Call("tracks", token, new { Uris = new[] { "https://open.spotify.com/track/bus?title=Night%20Bus&artist=Ana&genre=Pop" } }, address);
+                Call("campaigns", token, new { ArtistStreamedTrackId = Call("tracks", token, null, address)[0].GetProperty("Id").GetInt32(), PromoteTariffPlanId = 1 }, address);
+
+                SignIn("home-listen", address);
+                Assert.Contains("Spotify\nprogress 100%", phone.Tap("BorderView"));
+                phone.Tap("Pop");
+                phone.Tap("Open");
+                Assert.Contains("Earning mode on", phone.WaitFor("Morning Drive"));
+                Thread.Sleep(2500);
+                // The house track's 20 points and the day's first listening bonus of 50.
+                var screen = phone.Do("next");
+                Assert.Matches(@"CustomOdometer\s+70\s", screen);
+                Assert.Contains("Earning mode on", screen);
+                Assert.Contains("Night Bus", screen);
+                Thread.Sleep(2500);
+                // The second track's campaign pays 2000 points / 100 listenings.
+                screen = phone.Do("next");
+                Assert.Matches(@"CustomOdometer\s+90\s", screen);
+                Assert.DoesNotContain("Earning mode", screen);
+                Assert.DoesNotContain("Night Bus", screen);
+                Assert.Contains("Spotify\nprogress 100%", screen);
+
+                phone.Tap("Open");
+                phone.WaitFor("Morning Drive");
+                Assert.Matches(@"CustomOdometer\s+90\s", phone.Do("next"));
+            }
+            finally
+            {
+                server.StopAsync().Wait();
+            }
         }
 
         [Fact]

@@ -234,6 +234,7 @@ namespace Solvavan.Core.ViewModels
                             // gives 0, which CheckServicesReady reads as the limit being reached.
                             var limitProgress = (timeLimitMinutes - platfformToday.TodayDurationInMinutes) / timeLimitMinutes;
                             service.Progress = limitProgress;
+                            service.ShowDiagram = true;
                             service.LimitExceededText = string.Format(
                                 LocalizationService.GetString("HomeLimitExceedDesc"),
                                 platfformToday.TimeToNextListeningHoursNonZero);
