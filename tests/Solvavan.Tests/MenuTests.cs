@@ -34,7 +34,7 @@ namespace Solvavan.Tests
                 ["Home"] = "Home", ["Statistics"] = "Statistics", ["Music inventory"] = "MusicInventory",
                 ["Exchange points"] = "ExchangePoints", ["Promotion history"] = "PromoHistory", ["Profile"] = "Profile",
                 ["Invite friends"] = "Referral", ["Achievements"] = "Achievements", ["Settings"] = "Settings",
-                ["FAQ"] = "Faq", ["Contact us"] = "ContactUs",
+                ["FAQ"] = "Faq", ["Contact us"] = "ContactUs", ["Leaderboard"] = "Leaderboard",
             };
             foreach (var (entry, page) in entries)
             {

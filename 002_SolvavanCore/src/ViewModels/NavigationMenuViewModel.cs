@@ -60,6 +60,9 @@ namespace Solvavan.Core.ViewModels
                             case "AchievementsTitle":
                                 await NavigationService.Navigate<AchievementsViewModel>();
                                 break;
+                            case "LeaderboardTitle":
+                                await NavigationService.Navigate<LeaderboardViewModel>();
+                                break;
                             case "SettingsTitle":
                                 await NavigationService.Navigate<SettingsViewModel>();
                                 break;
