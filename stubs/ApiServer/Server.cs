@@ -8,6 +8,7 @@ using System.Web;
 using PublicApi.Domain.DTOs.Achievement;
 using PublicApi.Domain.DTOs.Authentication;
 using PublicApi.Domain.DTOs.Device;
+using PublicApi.Domain.DTOs.Leaderboard;
 using PublicApi.Domain.DTOs.Main;
 using PublicApi.Domain.DTOs.Music;
 using PublicApi.Domain.DTOs.PlatformListening;
@@ -309,6 +310,36 @@ public static class Server
         });
 
         app.MapGet("/messages", () => seed.ClientMessages);
+
+        // The board of a period: accounts ranked by the points they earned in its window, the top
+        // five listed. The stand-in knows no account's region or country, so those lists rank
+        // every account too, and no account has an image of its own.
+        app.MapGet("/leaderboard", (HttpContext c, string period) =>
+        {
+            var me = Me(c);
+            var today = DateTime.UtcNow.Date;
+            var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+            var month = new DateTime(today.Year, today.Month, 1);
+            (DateTime From, DateTime To)? window = period switch
+            {
+                "ThisMonth" => (month, DateTime.MaxValue),
+                "ThisWeek" => (monday, DateTime.MaxValue),
+                "LastWeek" => (monday.AddDays(-7), monday),
+                "LastMonths" => (month.AddMonths(-1), month),
+                "AllTime" => (DateTime.MinValue, DateTime.MaxValue),
+                _ => null
+            };
+            if (window is not { } w) return Fail(1400, "Unknown period");
+            var ranked = store.Accounts.Values
+                .Select(a => (Account: a, Points: a.Ledger.Where(e => e.Points > 0 && e.Date >= w.From && e.Date < w.To).Sum(e => e.Points)))
+                .OrderByDescending(r => r.Points).ThenBy(r => r.Account.Id)
+                .Select((r, i) => new LeaderboardUserDTO
+                {
+                    Position = i + 1, Name = r.Account.Username, Nickname = r.Account.Email.Split('@')[0], Points = r.Points, IsCurrentUser = r.Account == me
+                }).ToList();
+            var top = ranked.Where(r => r.Points > 0).Take(5).ToList();
+            return Results.Ok(new LeaderboardInfoViewDTO { Region = top, Country = top, AllCountries = top, CurrentUser = ranked.First(r => r.IsCurrentUser) });
+        });
 
         // The device's state: the song it finished (PrevSong) is counted; geo info feeds IsVpn.
         app.MapPost("/device/state", (HttpContext c, State s) =>

@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using MvvmCross;
-using MvvmCross.Navigation;
+using System.Threading.Tasks;
 using Plugin.Settings;
+using Solvavan.Core;
 using Solvavan.Core.ViewModels;
 using Solvavan.Forms.UI.CustomControls;
 using Xamarin.Forms;
 using Xunit;
+using static Solvavan.Tests.ApiServerFixture;
 
 namespace Solvavan.Tests
 {
@@ -112,26 +113,45 @@ namespace Solvavan.Tests
         }
 
         [Fact]
-        public void LeaderboardShowsEachTabsUsersAndThePeriodsWinner()
+        public async Task LeaderboardFromTheMenuRanksTheAccountsByThePointsTheyEarnedInThePeriod()
         {
-            SignUp();
-            Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<LeaderboardViewModel>();
-            var region = phone.WaitFor("== LeaderboardView ==");
-            Assert.Contains("1\ndomugrele\nLera\n10291pts", region);
-            Assert.DoesNotContain("Congratulations", region);
-            Assert.Equal(new[] { "domugrele" }, CurrentUserRows("regionCollection"));
+            // Three accounts earn different points today through the server; the last signs in.
+            var device = new TestDevice();
+            var api = phone.Server.NewApiService(device);
+            var rows = new List<string>();
+            string email = null, name = null;
+            foreach (var listenings in new[] { 150, 60, 10 })
+            {
+                email = await ApiServerFixture.SignUp(api, device);
+                name = email.Split('@')[0];
+                var points = (int)await Listen(api, PlayerType.Spotify, "Morning Drive", "The Loopbacks", listenings);
+                rows.Add($"{rows.Count + 1}\n{name}\n{name}\n{points}pts");
+            }
+            var board = string.Join("\n", rows);
+            SignUp(email);
 
-            // The user itself is added at the end where the list does not hold it.
-            Assert.Contains("5\nruempus\nPiter\n1114pts\n442\ndomugrele", phone.Tap("Country"));
-            Assert.Equal(new[] { "domugrele" }, CurrentUserRows("countryView"));
-            Assert.Contains("4\nrutro\nAndrei", phone.Tap("All countries"));
-            Assert.Equal(new[] { "rutro" }, CurrentUserRows("allCountriesCollection"));
+            phone.Tap("☰");
+            Assert.Contains(board, phone.Tap("Leaderboard"));
+            Assert.Equal(new[] { name }, CurrentUserRows("regionCollection"));
+            Assert.Contains(board, phone.Tap("Country"));
+            Assert.Equal(new[] { name }, CurrentUserRows("countryView"));
+            Assert.Contains(board, phone.Tap("All countries"));
+            Assert.Equal(new[] { name }, CurrentUserRows("allCountriesCollection"));
+            Assert.Contains(board, phone.Tap("This week"));
+            Assert.Contains(board, phone.Tap("All time"));
 
-            // A finished period congratulates its winner, whose row gives way to the banner.
+            // A failed load shows a toast and keeps the lists.
+            Environment.SetEnvironmentVariable("SOLVAVAN_API_URI", "http://127.0.0.1:1/");
+            var failed = phone.Tap("Last month");
+            Environment.SetEnvironmentVariable("SOLVAVAN_API_URI", phone.Server.Address);
+            Assert.Contains("* toast: Error receiving data", failed);
+            Assert.Contains(board, failed);
+
+            // Nobody earned points last week, so only the user's own row stands.
             var lastWeek = phone.Tap("Last week");
-            Assert.Matches(@"\] Grid\n +Last week\n\[\d+\] Grid\n +This month", lastWeek);
-            Assert.Contains("Congratulations, Ed Sheeran\n10291pts\n2\nlitrunot", lastWeek);
-            Assert.DoesNotContain("Congratulations", phone.Tap("This week"));
+            Assert.DoesNotContain(rows[0], lastWeek);
+            Assert.DoesNotContain(rows[1], lastWeek);
+            Assert.Contains($"\n{name}\n{name}\n0pts", lastWeek);
         }
 
         /// <summary>
@@ -156,18 +176,18 @@ namespace Solvavan.Tests
         }
 
         /// <summary>
-        /// Signs a new user up on a new phone and returns Home's view model.
+        /// Signs a new user up on a new phone, or the given one in, and returns Home's view model.
         /// </summary>
-        private HomeViewModel SignUp()
+        private HomeViewModel SignUp(string email = null)
         {
             var id = Guid.NewGuid().ToString("N");
             Environment.SetEnvironmentVariable("SOLVAVAN_DEVICE_ID", id);
             phone.Start(fresh: true);
             phone.Tap("Skip");
             phone.Tap("Sign up");
-            phone.Type("[Email]", id + "@test.io");
-            phone.Type("[Password]", "secret1");
-            phone.Type("[Confirm password]", "secret1");
+            phone.Type("[Email]", email ?? id + "@test.io");
+            phone.Type("[Password]", "secret");
+            phone.Type("[Confirm password]", "secret");
             phone.Do("tap 6");
             phone.WaitFor("Referrer code:");
             Assert.Contains("== HomeView ==", phone.Do("never"));

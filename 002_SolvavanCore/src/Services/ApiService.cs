@@ -8,6 +8,7 @@ using Solvavan.Core.Model.Google;
 using Solvavan.Core.Model.Songs;
 using Solvavan.Core.Songs;
 using Solvavan.Core.Utils;
+using Solvavan.Core.ViewModels;
 using MvvmCross;
 using Plugin.Settings;
 using PrivateApi.Client;
@@ -20,6 +21,7 @@ using PublicApi.Domain.DTOs.Achievement;
 using PublicApi.Domain.DTOs.Authentication;
 using PublicApi.Domain.DTOs.Bonus;
 using PublicApi.Domain.DTOs.Device;
+using PublicApi.Domain.DTOs.Leaderboard;
 using PublicApi.Domain.DTOs.Main;
 using PublicApi.Domain.DTOs.Message;
 using PublicApi.Domain.DTOs.Music;
@@ -201,6 +203,9 @@ namespace Solvavan.Core.Services
 
         public Task<PublicApiClient.Response<List<BonusResponseDTO>>> GetBonusInfoAsync() =>
             UserRequest<List<BonusResponseDTO>>("bonuses");
+
+        public Task<PublicApiClient.Response<LeaderboardInfoViewDTO>> GetLeaderboardAsync(LeaderboardType period) =>
+            UserRequest<LeaderboardInfoViewDTO>("leaderboard?period=" + period);
 
         public Task<PublicApiClient.Response<PlatformListeningDTO>> GetPlatformListeningStatusAsync(PlayerType player) =>
             UserRequest<PlatformListeningDTO>("platform-listening?platform=" + Query(Reformation.PlayerToString(player)));

@@ -32,6 +32,8 @@ namespace Solvavan.Core.Services
     using PublicApi.Domain.DTOs.Statistic;
     using PublicApi.Domain.DTOs.Withdrawal;
     using PublicApi.Domain.DTOs.Bonus;
+    using PublicApi.Domain.DTOs.Leaderboard;
+    using ViewModels;
 
     public interface IApiService
     {
@@ -106,6 +108,8 @@ namespace Solvavan.Core.Services
         Task<PublicApiClient.Response<StatisticInfoViewDTO>> GetStatisticAsync(DateTime dateFrom, DateTime dateTo);
 
         Task<PublicApiClient.Response<List<BonusResponseDTO>>> GetBonusInfoAsync();
+
+        Task<PublicApiClient.Response<LeaderboardInfoViewDTO>> GetLeaderboardAsync(LeaderboardType period);
 
         /// <summary>
         /// Reads the listening state for one platform, while SendPlatformListeningRequestAsync

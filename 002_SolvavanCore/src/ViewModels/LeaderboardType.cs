@@ -7,6 +7,7 @@ namespace Solvavan.Core.ViewModels
     using Model;
     using MvvmCross.Commands;
     using MvvmCross.Presenters.Hints;
+    using PublicApi.Domain.DTOs.Leaderboard;
     using PublicApi.Domain.DTOs.Profile;
     using Services;
     using Songs;

@@ -1,10 +1,10 @@
 /*
- * Builds three fixed leaderboard lists for a chosen period and exposes them as bindable
- * collections. Initialize creates the current user and then shows the ThisMonth board.
- * PeriodChangedCommand rebuilds every list for whichever period the view selects. Each rebuild
- * makes fresh User rows and appends the shared CurrentUser instance to any list that has no row
- * flagged IsCurrentUser. It then sets ShowCongratulations and hides row separators before
- * publishing the lists through the three collection properties.
+ * Loads the leaderboard of a chosen period from the backend and exposes its three lists as
+ * bindable collections. Initialize shows the ThisMonth board. PeriodChangedCommand loads the
+ * board for whichever period the view selects; a failed load shows the server's reason as a toast
+ * and leaves the lists as they were. Each rebuild makes fresh User rows and appends the answer's
+ * CurrentUser to any list that has no row flagged IsCurrentUser. It then sets ShowCongratulations
+ * and hides row separators before publishing the lists through the three collection properties.
  */
 using MvvmCross.Commands;
 using MvvmCross.Logging;
@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using Solvavan.Core.Services;
 using Solvavan.Core.Model;
 using Solvavan.Core.ViewModels.Base;
+using PublicApi.Domain.DTOs.Leaderboard;
 
 namespace Solvavan.Core.ViewModels
 {
@@ -33,20 +34,26 @@ namespace Solvavan.Core.ViewModels
         public MvxObservableCollection<User> region;
         public MvxObservableCollection<User> country;
         public MvxObservableCollection<User> all;
-        public LeaderboardViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IJobService jobService)
+
+        protected ILocalizationService LocalizationService { get; private set; }
+
+        protected IApiService ApiService { get; private set; }
+
+        protected IMessageService MessageService { get; private set; }
+
+        public LeaderboardViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IJobService jobService,
+            ILocalizationService localizationService, IApiService apiService, IMessageService messageService)
             : base(logProvider, navigationService, sharedDataSerice)
         {
+            LocalizationService = localizationService;
+            ApiService = apiService;
+            MessageService = messageService;
         }
 
         public override async Task Initialize()
         {
             await base.Initialize();
-            // Every later ShowLeaderboard call reuses this instance, so it must be set before the
-            // first call. If it were null, a list lacking a flagged row would receive a null
-            // entry, and the separator loop would throw on it. Separator flags cleared on this
-            // object persist across period changes because the object is never recreated.
-            CurrentUser = new User() { Position = 442, Name = "Lera", Nickname = "domugrele", Points = 10291, IsCurrentUser = true, Image = "http://avatars.mitosa.net/warcraft/002.jpg" };
-            ShowLeaderboard(LeaderboardType.ThisMonth);
+            await ShowLeaderboard(LeaderboardType.ThisMonth);
         }
         public bool ShowCongratulations
         {
@@ -66,7 +73,7 @@ namespace Solvavan.Core.ViewModels
                          // The integer from the view is cast straight to LeaderboardType, so the
                          // view must send the enum's numeric values.
                          var selectedPeriod = (LeaderboardType)period;
-                         ShowLeaderboard(selectedPeriod);
+                         await ShowLeaderboard(selectedPeriod);
                      }));
 
         public User CurrentUser
@@ -75,47 +82,31 @@ namespace Solvavan.Core.ViewModels
             set { SetProperty(ref currentUser, value); }
         }
 
-         private void ShowLeaderboard(LeaderboardType selectedPeriod)
+        private async Task ShowLeaderboard(LeaderboardType selectedPeriod)
         {
-            var all = new MvxObservableCollection<User>
+            var response = await ApiService.GetLeaderboardAsync(selectedPeriod);
+            if (!response.Success())
             {
-                new User() { Position = 1, Name = "Lera", Nickname="domugrele", Points = 10291, IsCurrentUser = true, Image="http://avatars.mitosa.net/warcraft/036.jpg"},
-                 new User() { Position = 2, Name = "Charlie Puth", Nickname="Attention", Points = 9121, Image="http://avatars.mitosa.net/warcraft/039.jpg"},
-                  new User() { Position = 3, Name = "Kate", Nickname="Pocket P Song", Points = 8991 , Image="http://avatars.mitosa.net/warcraft/040.jpg"},
-                   new User() { Position = 4, Name = "Lida", Nickname="cencad", Points = 7291, Image="http://avatars.mitosa.net/warcraft/038.jpg"},
-                    new User() { Position = 5, Name = "LNDFK", Nickname="Change The Rapper", Points = 6891 , Image="http://avatars.mitosa.net/warcraft/021.jpg"},
-            };
+                var reason = response.GetErrorReason();
+                if (!String.IsNullOrEmpty(reason))
+                    MessageService.ShowToast(reason);
+                else
+                    MessageService.ShowToastLong(LocalizationService.GetString("ApiErrorReceivingData"));
+                return;
+            }
 
-            // The first row here already carries IsCurrentUser, so CurrentUser is not added and
-            // this list keeps five rows.
+            // The answer's own row is appended to each list that does not hold it, so the same
+            // object may stand in all three lists.
+            CurrentUser = ToUser(response.Value.CurrentUser);
+            var all = new MvxObservableCollection<User>(response.Value.AllCountries.Select(ToUser));
             if (all.Count(x => x.IsCurrentUser) == 0)
                 all.Add(CurrentUser);
 
-            var region = new MvxObservableCollection<User>
-            {
-                 new User() { Position = 1, Name = "Anastasia", Nickname="athareris" , Points = 14234, Image="http://avatars.mitosa.net/warcraft/039.jpg" },
-                  new User() { Position = 2, Name = "Mykhailo", Nickname="Attention", Points = 13552 , Image="http://avatars.mitosa.net/warcraft/0.jpg"},
-                   new User() { Position = 3, Name = "Daria", Nickname="moncofo", Points = 3242 , Image="http://avatars.mitosa.net/warcraft/045.jpg"},
-                    new User() { Position = 4, Name = "Adele", Nickname="World Anew", Points = 1334, Image="http://avatars.mitosa.net/warcraft/070.jpg"},
-                     new User() { Position = 5, Name = "Piter", Nickname="ruempus", Points = 1114, Image="http://avatars.mitosa.net/warcraft/065.jpg"},
-            };
-
-            // No row here is flagged, so CurrentUser is appended as a sixth row, at index 5,
-            // keeping its own Position and Points.
+            var region = new MvxObservableCollection<User>(response.Value.Region.Select(ToUser));
             if (region.Count(x => x.IsCurrentUser) == 0)
                 region.Add(CurrentUser);
 
-            var country = new MvxObservableCollection<User>
-            {
-                new User() { Position = 1, Name = "Ed Sheeran", Nickname="irsoras", Points = 10291, Image="http://avatars.mitosa.net/warcraft/036.jpg"},
-                 new User() { Position = 2, Name = "Ivan", Nickname="litrunot", Points = 9121, Image="http://avatars.mitosa.net/warcraft/039.jpg"},
-                  new User() { Position = 3, Name = "Liza", Nickname="esheandot", Points = 8991 , Image="http://avatars.mitosa.net/warcraft/040.jpg"},
-                   new User() { Position = 4, Name = "Andrei", IsCurrentUser = true, Nickname="rutro", Points = 7291, Image="http://avatars.mitosa.net/warcraft/042.jpg"},
-                    new User() { Position = 5, Name = "Olena", Nickname="hidsasido", Points = 6891 , Image="http://avatars.mitosa.net/warcraft/021.jpg"},
-            };
-
-            // The row at index 3 is flagged, so CurrentUser is not added to this list even though
-            // that row is a different User object.
+            var country = new MvxObservableCollection<User>(response.Value.Country.Select(ToUser));
             if (country.Count(x => x.IsCurrentUser) == 0)
                 country.Add(CurrentUser);
             // Only LastMonths and LastWeek set the flag. Every other period, including ThisMonth
@@ -137,11 +128,9 @@ namespace Solvavan.Core.ViewModels
 
 
             // Hides the separator on the current user's row and on the row above it. The i != 0
-            // guard stops a read at index -1 when the flagged row is first. For example, in the
-            // country list the flagged row is at index 3, so rows 3 and 2 lose separators. In the
-            // region list CurrentUser sits at index 5, so rows 5 and 4 lose them. Separators are
-            // only ever turned off here: fresh rows start visible, but CurrentUser keeps whatever
-            // it had.
+            // guard stops a read at index -1 when the flagged row is first. For example, where
+            // the flagged row is at index 3, rows 3 and 2 lose separators. Separators are only
+            // ever turned off here, and every row is fresh from the answer.
             for (int i = 0; i < all.Count; i++)
             {
                 if (all[i].IsCurrentUser)
@@ -170,9 +159,20 @@ namespace Solvavan.Core.ViewModels
                 }
             }
 
-            AllCountries = country;
-            Region = all;
-            Country = region;
+            Region = region;
+            Country = country;
+            AllCountries = all;
+        }
+
+        /// <summary>
+        /// A row without an image keeps the default one.
+        /// </summary>
+        private static User ToUser(LeaderboardUserDTO row)
+        {
+            var user = new User() { Position = row.Position, Name = row.Name, Nickname = row.Nickname, Points = (int)row.Points, IsCurrentUser = row.IsCurrentUser };
+            if (row.Image != null)
+                user.Image = row.Image;
+            return user;
         }
 
         /// <summary>
