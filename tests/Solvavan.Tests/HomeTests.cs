@@ -100,6 +100,7 @@ namespace Solvavan.Tests
             Assert.Matches(@"CustomOdometer\s+5010\s", Reload());
             Assert.Equal(2, Shown().OfType<DuplicatorBeta>().Single().Children.Count(star => star.IsVisible));
             Assert.Equal(0.75, Shown().OfType<EProgressBar>().Single().GetValue(EProgressBar.ProgressProperty));
+            Assert.True(Shown().OfType<VectorImage>().Single(icon => icon.Source == "vector_icon_work_phones").IsVisible);
 
             Report(Finished("Long Play", 8 * 3600));
             Reload();

@@ -150,7 +150,7 @@ namespace Solvavan.Forms.UI.CustomControls
             var workPhonesIconTrigger = new DataTrigger(typeof(VectorImage))
             {
                 Binding = new Binding("IsVisible", source: phonesCounter),
-                Value = false,
+                Value = true,
                 Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } }
             };
             workPhonesIcon.Triggers.Add(workPhonesIconTrigger);

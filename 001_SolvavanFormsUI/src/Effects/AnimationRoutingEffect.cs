@@ -17,6 +17,15 @@ namespace Solvavan.Forms.UI.Effects
         {
         }
 
+        /// <summary>
+        /// The shared effect stays while any of the animation properties is still set.
+        /// </summary>
+        private static bool HasAnimation(BindableObject view)
+        {
+            return new[] { ScaleToProperty, FadeToProperty, RotateToProperty, TranslateXToProperty, TranslateYToProperty }
+                .Any(property => (double)view.GetValue(property) != double.MinValue);
+        }
+
         public enum Interpolator
         {
             Default,
@@ -67,7 +76,7 @@ namespace Solvavan.Forms.UI.Effects
                 // Attach Effect
                 view.Effects.Add(new AnimationRoutingEffect ());
             }
-            else if (value == double.MinValue && effect != null)
+            else if (!HasAnimation(view) && effect != null)
             {
 
                 // Remove Effect
@@ -103,7 +112,7 @@ namespace Solvavan.Forms.UI.Effects
                 // Attach Effect
                 view.Effects.Add(new AnimationRoutingEffect());
             }
-            else if (value == double.MinValue && effect != null)
+            else if (!HasAnimation(view) && effect != null)
             {
 
                 // Remove Effect
@@ -139,7 +148,7 @@ namespace Solvavan.Forms.UI.Effects
                 // Attach Effect
                 view.Effects.Add(new AnimationRoutingEffect());
             }
-            else if (value == double.MinValue && effect != null)
+            else if (!HasAnimation(view) && effect != null)
             {
 
                 // Remove Effect
@@ -174,7 +183,7 @@ namespace Solvavan.Forms.UI.Effects
                 // Attach Effect
                 view.Effects.Add(new AnimationRoutingEffect());
             }
-            else if (value == double.MinValue && effect != null)
+            else if (!HasAnimation(view) && effect != null)
             {
                 // Remove Effect
                 view.Effects.Remove(effect);
@@ -208,7 +217,7 @@ namespace Solvavan.Forms.UI.Effects
                 // Attach Effect
                 view.Effects.Add(new AnimationRoutingEffect());
             }
-            else if (value == double.MinValue && effect != null)
+            else if (!HasAnimation(view) && effect != null)
             {
                 // Remove Effect
                 view.Effects.Remove(effect);

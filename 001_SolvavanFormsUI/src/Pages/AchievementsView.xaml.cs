@@ -87,6 +87,8 @@ namespace Solvavan.Forms.UI.Pages
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
+			levelStarsLayout.PropertyChanged -= LevelStarsLayout_PropertyChanged;
+			achievementMedalLayout.PropertyChanged -= AchievementMedalLayout_PropertyChanged;
 			achivmentItemsLayout.Children.Remove(gridDetails);
 		}
 

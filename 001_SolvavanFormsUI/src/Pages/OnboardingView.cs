@@ -86,7 +86,12 @@ namespace Solvavan.Forms.UI.Pages
 
         void Label_BindingContextChanged(System.Object sender, System.EventArgs e)
         {
-            labels.Add((sender as Label));
+            // A label is listed once, when it first gets its slide; a recycled or cleared context
+            // adds nothing, so labels[i] stays the label of slide i.
+            var label = sender as Label;
+            if (label.BindingContext == null || labels.Contains(label))
+                return;
+            labels.Add(label);
 
             var firstLable = labels[0];
             
