@@ -84,6 +84,7 @@ namespace Solvavan.Tests
             Assert.Equal(a.GetHashCode(), b.GetHashCode());
             Assert.NotEqual(a, other);
             Assert.False(a.Equals(null));
+            Assert.Equal(new TestSong { Type = PlayerType.Spotify }.GetHashCode(), new TestSong { Type = PlayerType.Spotify, Album = "X" }.GetHashCode());
         }
 
         [Fact]

@@ -147,9 +147,8 @@ namespace Solvavan.Core.Songs
 
         public override int GetHashCode()
         {
-            // Hashes the same three fields Equals compares, and Track and Artist must be non-null
-            // here.
-            return Type.GetHashCode() + Track.GetHashCode() + Artist.GetHashCode();
+            // Hashes the same three fields Equals compares; a null Track or Artist hashes as 0.
+            return Type.GetHashCode() + (Track?.GetHashCode() ?? 0) + (Artist?.GetHashCode() ?? 0);
         }
     }
 }

@@ -200,8 +200,8 @@ namespace Solvavan.Core.ViewModels
 
         /// <summary>
         /// Returns true only when both the achievements request and the bonus request succeed with
-        /// non-null values. An API failure or any exception returns false. The work runs inside
-        /// Task.Run, so the properties are assigned off the caller's thread.
+        /// non-null values. An API failure or any exception shows a toast and returns false. The
+        /// work runs inside Task.Run, so the properties are assigned off the caller's thread.
         /// </summary>
         protected async Task<bool> LoadAchievementInfo()
         {
@@ -460,8 +460,12 @@ namespace Solvavan.Core.ViewModels
                         }
                     }
                 }
-                catch { }
-                // Reached on an API failure and on any exception; an exception produces no toast.
+                catch
+                {
+                    MessageService.ShowToastLong(LocalizationService.GetString("ApiUnknownError"));
+                }
+                // Reached on an API failure and on any exception; an exception shows the
+                // unknown-error toast.
                 return false;
             }).ConfigureAwait(false);
         }

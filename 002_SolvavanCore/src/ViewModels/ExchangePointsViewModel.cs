@@ -91,8 +91,8 @@ namespace Solvavan.Core.ViewModels
         {
             EmptyText = LocalizationService.GetString("ApiReceivingDataBegin");
 
-            // An exception inside the request is swallowed, leaving EmptyText at the loading text
-            // and ExchangeItems unchanged.
+            // An exception inside the request shows the unknown-error text and leaves
+            // ExchangeItems unchanged.
             await Task.Run(async () =>
             {
                 try
@@ -127,7 +127,10 @@ namespace Solvavan.Core.ViewModels
                         }
                     }
                 }
-                catch { }
+                catch
+                {
+                    EmptyText = LocalizationService.GetString("ApiUnknownError");
+                }
             }).ConfigureAwait(false);
         }
         #endregion

@@ -127,6 +127,7 @@ namespace Solvavan.Core.ViewModels
 				}
 				catch
 				{
+					EmptyText = LocalizationService.GetString("ApiUnknownError");
 				}
 				return false;
 			});

@@ -20,6 +20,7 @@ namespace Solvavan.Core.ViewModels
 
 		public FaqViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IJobService jobService) : base(logProvider, navigationService, sharedDataSerice)
 		{
+			JobService = jobService;
 		}
 
 		private IMvxAsyncCommand faqMusicInventoryViewModelCommand;

@@ -230,9 +230,9 @@ namespace Solvavan.Core.ViewModels
                         {
                             var timeLimitMinutes = 480.0;
                             // Progress is the share of the daily limit still left: with 120
-                            // minutes listened today, (480 − 120) / 480 = 0.75, and 480 minutes
-                            // gives 0, which CheckServicesReady reads as the limit being reached.
-                            var limitProgress = (timeLimitMinutes - platfformToday.TodayDurationInMinutes) / timeLimitMinutes;
+                            // minutes listened today, (480 − 120) / 480 = 0.75, and 480 minutes or
+                            // more gives 0, which CheckServicesReady reads as the limit being reached.
+                            var limitProgress = Math.Max(0, (timeLimitMinutes - platfformToday.TodayDurationInMinutes) / timeLimitMinutes);
                             service.Progress = limitProgress;
                             service.ShowDiagram = true;
                             service.LimitExceededText = string.Format(

@@ -59,7 +59,8 @@ namespace Solvavan.Core.ViewModels
         /// state. It runs on the thread pool. It returns true when the device was already
         /// authenticated or when authentication succeeds. It returns false with no message when the
         /// device ID is null or empty. It returns false after showing a dialog or toast when the
-        /// API rejects the device. Any exception thrown inside also yields false with no message.
+        /// API rejects the device. Any exception thrown inside shows the unknown-error toast and
+        /// yields false.
         /// </summary>
         public static async Task<bool> CheckAuthenticatedDevice(
            IApiService apiService, IDevicePropertiesService devicePropertiesService,
@@ -149,9 +150,9 @@ namespace Solvavan.Core.ViewModels
                         return true;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-
+                    messageService.ShowToastLong(localizationService.GetString("ApiUnknownError"));
                 }
                 return false;
 
@@ -359,8 +360,9 @@ namespace Solvavan.Core.ViewModels
                      var mes = gAEx.Message;
                      MessageService.ShowToast(LocalizationService.GetString("AuthGoogleCanceled"));
                  }
-                 catch (Exception ex)
+                 catch (Exception)
                  {
+                     MessageService.ShowToastLong(LocalizationService.GetString("ApiUnknownError"));
                  }
                  // Runs after success, failure and every caught exception, so the busy flag is
                  // cleared even on paths that did not reset it themselves.

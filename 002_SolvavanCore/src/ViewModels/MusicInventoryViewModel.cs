@@ -46,7 +46,7 @@ namespace Solvavan.Core.ViewModels
         /// Runs the request on the thread pool and sets EmptyText to a loading text first. That
         /// text is replaced only when the result is empty or an error, so a non-empty result keeps
         /// the loading text. Returns true only when a value arrived. An exception leaves the
-        /// previous list and the loading text in place and returns false.
+        /// previous list in place, shows the unknown-error text and returns false.
         /// </summary>
         protected async Task<bool> LoadPromoHistoryItems()
         {
@@ -84,6 +84,7 @@ namespace Solvavan.Core.ViewModels
                 }
                 catch
                 {
+                    EmptyText = LocalizationService.GetString("ApiUnknownError");
                 }
                 return false;
             });

@@ -117,9 +117,9 @@ namespace Solvavan.Core.ViewModels
                 {
                     onboardCommand = new MvxCommand(() =>
                     {
-                        // The guard compares against Count, so with three slides the index goes 0,
-                        // 1, 2, 3 and then stops increasing; further calls change nothing.
-                        if (CurrentItem < OnboardingItems.Count)
+                        // The guard stops at the last slide, so with three slides the index goes 0,
+                        // 1, 2 and then stops increasing; further calls change nothing.
+                        if (CurrentItem < OnboardingItems.Count - 1)
                         {
                             CurrentItem = CurrentItem + 1;
                         }

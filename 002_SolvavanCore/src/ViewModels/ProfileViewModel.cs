@@ -127,8 +127,8 @@ namespace Solvavan.Core.ViewModels
         /// <summary>
         /// Runs the request inside Task.Run and returns true only when the response carries a
         /// ProfileInfoViewDTO. Any other response shows the server's reason as a short toast, or a
-        /// generic localized message as a long toast when no reason is given. Exceptions are
-        /// discarded and yield false.
+        /// generic localized message as a long toast when no reason is given. Exceptions show the
+        /// unknown-error toast and yield false.
         /// </summary>
         protected async Task<bool> LoadProfileInfoAsync()
         {
@@ -175,7 +175,10 @@ namespace Solvavan.Core.ViewModels
                         }
                     }
                 }
-                catch { }
+                catch
+                {
+                    MessageService.ShowToastLong(LocalizationService.GetString("ApiUnknownError"));
+                }
                 return false;
             }).ConfigureAwait(false);
         }

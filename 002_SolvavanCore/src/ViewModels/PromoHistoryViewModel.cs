@@ -82,8 +82,7 @@ namespace Solvavan.Core.ViewModels
         protected async Task LoadPromoHistoryItems()
         {
             // The whole load runs inside Task.Run, and its body catches every exception. A request
-            // that throws therefore leaves EmptyText at the loading message and the list
-            // unchanged.
+            // that throws therefore shows the unknown-error text and leaves the list unchanged.
             await Task.Run(async () =>
             {
                 try
@@ -138,7 +137,10 @@ namespace Solvavan.Core.ViewModels
                         }
                     }
                 }
-                catch { }
+                catch
+                {
+                    EmptyText = LocalizationService.GetString("ApiUnknownError");
+                }
             });
         }
 

@@ -97,8 +97,8 @@ namespace Solvavan.Core.ViewModels
 
         /// <summary>
         /// Runs inside Task.Run and returns true only after the code, link and users are set.
-        /// Exceptions, such as one from a null ReferralUsers list in the loop, are caught and
-        /// return false without a toast.
+        /// Exceptions, such as one from a null ReferralUsers list in the loop, are caught, show
+        /// the unknown-error toast and return false.
         /// </summary>
         protected async Task<bool> LoadMainInfo()
         {
@@ -174,7 +174,10 @@ namespace Solvavan.Core.ViewModels
                         }
                     }
                 }
-                catch { }
+                catch
+                {
+                    MessageService.ShowToastLong(LocalizationService.GetString("ApiUnknownError"));
+                }
                 return false;
             }).ConfigureAwait(false);
         }
