@@ -86,8 +86,8 @@ namespace Solvavan.Forms.UI.Pages
 
         void Label_BindingContextChanged(System.Object sender, System.EventArgs e)
         {
-            // A label is listed once, when it first gets its slide; a recycled or cleared context
-            // adds nothing, so labels[i] stays the label of slide i.
+            // A label is listed once, when it first gets a slide; a later or cleared context adds
+            // no duplicate or empty entry.
             var label = sender as Label;
             if (label.BindingContext == null || labels.Contains(label))
                 return;
