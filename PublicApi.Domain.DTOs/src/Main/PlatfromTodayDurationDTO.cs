@@ -29,8 +29,7 @@ namespace PublicApi.Domain.DTOs.Main
 
                 // Convert.ToInt32 rounds to the nearest whole number, with ties going to the even
                 // value.
-                var result = Convert.ToInt32((tomorrow - currentDateTime).TotalMinutes);
-                return result;
+                return Convert.ToInt32((tomorrow - currentDateTime).TotalMinutes);
             }
         }
 
