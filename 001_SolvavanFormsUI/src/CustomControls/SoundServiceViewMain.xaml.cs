@@ -19,7 +19,7 @@ namespace Solvavan.Forms.UI.CustomControls
 
         Grid gridExpanded;
         Label phonesCounter;
-        VectorImage vi;
+        VectorImage expandArrow;
         ECheckIndicator ourSongCheckIndicator;
 
         private static readonly Color DarkGrayText = Color.FromHex("#5C5E60");
@@ -69,7 +69,7 @@ namespace Solvavan.Forms.UI.CustomControls
         {
             gridExpanded = this;
             phonesCounter = new Label();
-            vi = new VectorImage();
+            expandArrow = new VectorImage();
             ourSongCheckIndicator = new ECheckIndicator();
 
             Margin = new Thickness(0, -1, 0, 0);
@@ -245,21 +245,21 @@ namespace Solvavan.Forms.UI.CustomControls
             Children.Add(equalizerAnimation);
 
             // Expand arrow
-            vi.InputTransparent = true;
-            Grid.SetColumn(vi, 5);
-            vi.Image = "vector_icon_expand";
-            vi.SetBinding(VectorImage.ActiveProperty, new Binding("Expanded", BindingMode.OneWay));
-            vi.HorizontalOptions = LayoutOptions.Center;
-            vi.VerticalOptions = LayoutOptions.Center;
-            vi.Margin = new Thickness(0, 0, 10, 0);
+            expandArrow.InputTransparent = true;
+            Grid.SetColumn(expandArrow, 5);
+            expandArrow.Image = "vector_icon_expand";
+            expandArrow.SetBinding(VectorImage.ActiveProperty, new Binding("Expanded", BindingMode.OneWay));
+            expandArrow.HorizontalOptions = LayoutOptions.Center;
+            expandArrow.VerticalOptions = LayoutOptions.Center;
+            expandArrow.Margin = new Thickness(0, 0, 10, 0);
             var expandArrowTrigger = new Trigger(typeof(VectorImage))
             {
                 Property = VectorImage.ActiveProperty,
                 Value = true,
                 Setters = { new Setter { Property = VisualElement.RotationProperty, Value = -180d } }
             };
-            vi.Triggers.Add(expandArrowTrigger);
-            Children.Add(vi);
+            expandArrow.Triggers.Add(expandArrowTrigger);
+            Children.Add(expandArrow);
 
             // Inactive service panel
             var inactivePanel = new StackLayout

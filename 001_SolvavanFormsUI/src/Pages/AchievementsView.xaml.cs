@@ -44,15 +44,15 @@ namespace Solvavan.Forms.UI.Pages
 				{
 					currentCustomImageButton = sender as CustomImageButton;
 					gridDetails.Opacity = 0;
-					achivmentItemsLayout.Children.Remove(gridDetails);
+					achievementItemsLayout.Children.Remove(gridDetails);
 					gridDetails.Opacity = 1;
 					gridDetails.HeightRequest = 1;
 					ExpandOpacityEffect.SetExpanded(gridDetails, false);
 					gridDetails.labelDetails.Text = currentCustomImageButton.Active ? currentCustomImageButton.DescriptionAchieved : currentCustomImageButton.Description;
-					var Sender = (sender as CustomImageButton).Parent as View;
-					var position = achivmentItemsLayout.Children.IndexOf(Sender as View);
-					gridDetails.WidthRequest = achivmentItemsLayout.Width;
-					achivmentItemsLayout.Children.Insert(Math.Min((position / 4 + 1) * 4, achivmentItemsLayout.Children.Count), gridDetails);
+					var itemView = (sender as CustomImageButton).Parent as View;
+					var position = achievementItemsLayout.Children.IndexOf(itemView);
+					gridDetails.WidthRequest = achievementItemsLayout.Width;
+					achievementItemsLayout.Children.Insert(Math.Min((position / 4 + 1) * 4, achievementItemsLayout.Children.Count), gridDetails);
 					ExpandOpacityEffect.SetExpandHeight(gridDetails, (int)gridDetails.stackLayoutDetails.Height + (int)gridDetails.stackLayoutDetails.Margin.Top + (int)gridDetails.stackLayoutDetails.Margin.Bottom);
 					ExpandOpacityEffect.SetExpanded(gridDetails, true);
 				}
@@ -89,16 +89,16 @@ namespace Solvavan.Forms.UI.Pages
 			base.OnDisappearing();
 			levelStarsLayout.PropertyChanged -= LevelStarsLayout_PropertyChanged;
 			achievementMedalLayout.PropertyChanged -= AchievementMedalLayout_PropertyChanged;
-			achivmentItemsLayout.Children.Remove(gridDetails);
+			achievementItemsLayout.Children.Remove(gridDetails);
 		}
 
 		public void ShowAchievementItems()
 		{
 			var StartDelay = 0;
 			var Duration = 500;
-			for (var i = 0; i < achivmentItemsLayout.Count; i++)
+			for (var i = 0; i < achievementItemsLayout.Count; i++)
 			{
-				var item = achivmentItemsLayout.Children[i] as Grid;
+				var item = achievementItemsLayout.Children[i] as Grid;
 				if ((item.Children[1] as CustomImageButton).Active)
 				{
 					AnimationEffect.SetDuration((item.Children[1] as CustomImageButton), Duration);

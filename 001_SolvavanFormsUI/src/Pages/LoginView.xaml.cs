@@ -45,14 +45,14 @@ namespace Solvavan.Forms.UI.Pages
         {
             uint timeout = 50;
 
-            await signUpEntries.TranslateTo(-15, 0, timeout);
-            await signUpEntries.TranslateTo(15, 0, timeout);
-            await signUpEntries.TranslateTo(-10, 0, timeout);
-            await signUpEntries.TranslateTo(10, 0, timeout);
-            await signUpEntries.TranslateTo(-5, 0, timeout);
-            await signUpEntries.TranslateTo(5, 0, timeout);
+            await signInEntries.TranslateTo(-15, 0, timeout);
+            await signInEntries.TranslateTo(15, 0, timeout);
+            await signInEntries.TranslateTo(-10, 0, timeout);
+            await signInEntries.TranslateTo(10, 0, timeout);
+            await signInEntries.TranslateTo(-5, 0, timeout);
+            await signInEntries.TranslateTo(5, 0, timeout);
             
-            signUpEntries.TranslationX = 0;
+            signInEntries.TranslationX = 0;
         }
     }
 }

@@ -93,13 +93,13 @@ namespace Solvavan.Forms.UI.Pages
                 return;
             labels.Add(label);
 
-            var firstLable = labels[0];
+            var firstLabel = labels[0];
             
-            AnimationEffect.SetDuration(firstLable, 9000);
-            AnimationEffect.SetInterpolator(firstLable, AnimationEffect.Interpolator.CustomEase);
-            AnimationEffect.SetFadeTo(firstLable, 1);
-            AnimationEffect.SetTranslateXTo(firstLable, 0.05);
-            AnimationEffect.SetStartDelay(firstLable, 200);
+            AnimationEffect.SetDuration(firstLabel, 9000);
+            AnimationEffect.SetInterpolator(firstLabel, AnimationEffect.Interpolator.CustomEase);
+            AnimationEffect.SetFadeTo(firstLabel, 1);
+            AnimationEffect.SetTranslateXTo(firstLabel, 0.05);
+            AnimationEffect.SetStartDelay(firstLabel, 200);
         }
     }
 }
