@@ -29,7 +29,7 @@ namespace Solvavan.Forms.UI.Pages
                     localizationService.GetString("ExchangePointsConfirmDialogTitle"),
                     string.Format(localizationService.GetString("ExchangePointsConfirmDialogMessage"), ViewModel.Tariff.Points.ToString("F0"), ViewModel.Tariff.ListeningCount, track.StreamingPlatformTitle), localizationService.GetString("ExchangePointsConfirmDialogBtnYes"), localizationService.GetString("BtnActionCancel")))
                 {
-                    await ((MvvmCross.Commands.IMvxAsyncCommand<object>)ViewModel.TrackClickCommand).ExecuteAsync(item);
+                    await ViewModel.TrackClickCommand.ExecuteAsync(item);
                 }
             }
             catch

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Solvavan.Core.ViewModels;
-using Solvavan.Core.ViewModels.Base;
 using MvvmCross.Forms.Presenters.Attributes;
 using Xamarin.Forms;
 
@@ -26,7 +25,7 @@ namespace Solvavan.Forms.UI.Pages
         {
             base.OnAppearing();
 
-            ((BaseContentViewModel)ViewModel).SharedData.SynchronizeAnimatedBalance();
+            ViewModel.SharedData.SynchronizeAnimatedBalance();
         }
 
         protected override bool OnBackButtonPressed()

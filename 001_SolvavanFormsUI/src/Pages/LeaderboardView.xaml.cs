@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using Solvavan.Core.ViewModels;
 using Solvavan.Forms.UI.CustomControls;
 using Solvavan.Forms.UI.Effects;
-using MvvmCross.Commands;
 using MvvmCross.Forms.Presenters.Attributes;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -35,7 +34,7 @@ namespace Solvavan.Forms.UI.Pages
                         @"([a-z0-9])([A-Z])", "$1 $2"),
                     @"([a-z])([A-Z0-9])", "$1 $2").ToLower().Substring(1);
             ExpandEffect.SetExpanded(expandableGrid, !ExpandEffect.GetExpanded(expandableGrid));
-            ((IMvxCommand<int>) ViewModel.PeriodChangedCommand).Execute(id);
+            ViewModel.PeriodChangedCommand.Execute(id);
 
         }));
 
@@ -285,7 +284,7 @@ namespace Solvavan.Forms.UI.Pages
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private void __InitComponentRuntime ()

@@ -1,5 +1,4 @@
 using Solvavan.Core.ViewModels.Base;
-using MvvmCross.Commands;
 using MvvmCross.Forms.Views;
 using MvvmCross.ViewModels;
 
@@ -18,7 +17,7 @@ namespace Solvavan.Forms.UI.Pages
 			{
 				try
 				{
-					((IMvxCommand)(ViewModel as BaseContentViewModel).HomeCommand).Execute();
+					(ViewModel as BaseContentViewModel).HomeCommand.Execute();
 					val = true;
 				}
 				catch
