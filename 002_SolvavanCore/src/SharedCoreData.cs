@@ -25,7 +25,7 @@ namespace Solvavan.Core
         private bool isEnabledBalanceAnimation;
         private decimal animatedBalance;
         private bool showHint;
-        private int hitnCount;
+        private int hintCount;
         private string statusDescription;
         private bool isPlayingOurSong;
         private string playingArtist;
@@ -142,16 +142,16 @@ namespace Solvavan.Core
         /// <summary>
         /// The number of enabled hints, shown on the hint badge.
         /// </summary>
-        public int HitnCount
+        public int HintCount
         {
-            get => hitnCount;
-            private set => SetProperty(ref hitnCount, value);
+            get => hintCount;
+            private set => SetProperty(ref hintCount, value);
         }
 
         public void UpdateHintsUI()
         {
-            HitnCount = HintItems.Count(h => h.Enabled);
-            ShowHint = HitnCount > 0;
+            HintCount = HintItems.Count(h => h.Enabled);
+            ShowHint = HintCount > 0;
         }
 
         public bool IsPlayingService

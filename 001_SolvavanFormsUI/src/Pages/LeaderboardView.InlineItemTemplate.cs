@@ -236,7 +236,7 @@ namespace Solvavan.Forms.UI.Pages
                 HeightRequest = 1,
                 BackgroundColor = Color.FromHex("#2E3033")
             };
-            separator.SetBinding(VisualElement.IsVisibleProperty, "SeporatorVisible");
+            separator.SetBinding(VisualElement.IsVisibleProperty, "SeparatorVisible");
             Grid.SetColumn(separator, 2);
             Grid.SetColumnSpan(separator, 2);
             Grid.SetRow(separator, 2);

@@ -242,7 +242,7 @@ namespace Solvavan.Forms.UI.Pages
                     HeightRequest = 1,
                     BackgroundColor = Color.FromRgb(46, 48, 51)
                 };
-                separator.SetBinding(VisualElement.IsVisibleProperty, "SeporatorVisible");
+                separator.SetBinding(VisualElement.IsVisibleProperty, "SeparatorVisible");
                 Grid.SetColumn(separator, 2);
                 Grid.SetColumnSpan(separator, 2);
                 Grid.SetRow(separator, 2);

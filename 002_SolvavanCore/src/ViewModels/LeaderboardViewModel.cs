@@ -121,9 +121,9 @@ namespace Solvavan.Core.ViewModels
             // While the flag is set, the top row of each list loses its separator.
             if (ShowCongratulations)
             {
-                all[0].SeporatorVisible = false;
-                region[0].SeporatorVisible = false;
-                country[0].SeporatorVisible = false;
+                all[0].SeparatorVisible = false;
+                region[0].SeparatorVisible = false;
+                country[0].SeparatorVisible = false;
             }
 
 
@@ -135,27 +135,27 @@ namespace Solvavan.Core.ViewModels
             {
                 if (all[i].IsCurrentUser)
                 {
-                    all[i].SeporatorVisible = false;
+                    all[i].SeparatorVisible = false;
                     if (i != 0)
-                        all[i - 1].SeporatorVisible = false;
+                        all[i - 1].SeparatorVisible = false;
                 }
             }
             for (int i = 0; i < region.Count; i++)
             {
                 if (region[i].IsCurrentUser)
                 {
-                    region[i].SeporatorVisible = false;
+                    region[i].SeparatorVisible = false;
                     if (i != 0)
-                        region[i - 1].SeporatorVisible = false;
+                        region[i - 1].SeparatorVisible = false;
                 }
             }
             for (int i = 0; i < country.Count; i++)
             {
                 if (country[i].IsCurrentUser)
                 {
-                    country[i].SeporatorVisible = false;
+                    country[i].SeparatorVisible = false;
                     if (i != 0)
-                        country[i - 1].SeporatorVisible = false;
+                        country[i - 1].SeparatorVisible = false;
                 }
             }
 
@@ -186,7 +186,7 @@ namespace Solvavan.Core.ViewModels
             /// <summary>
             /// Starts visible, and ShowLeaderboard only ever clears it.
             /// </summary>
-            public bool SeporatorVisible { get; set; } = true;
+            public bool SeparatorVisible { get; set; } = true;
             public int Position { get; set; }
             public string Name { get; set; }
             public string Nickname { get; set; }

@@ -34,7 +34,7 @@ namespace Solvavan.Core.ViewModels
         /// Rules text with the bonus amounts filled in. It stays null if either named bonus entry
         /// is missing.
         /// </summary>
-        private string referralRulesDesctiptionText;
+        private string referralRulesDescriptionText;
 
         private string referralCode;
 
@@ -132,7 +132,7 @@ namespace Solvavan.Core.ViewModels
                             var pointsForReferrer = ((int)refererBonus.Points).ToString("N0", LocalizationService.CurrentCulture);
                             var pointsSum = ((int)refereeBonus.Points + (int)refererBonus.Points).ToString("N0", LocalizationService.CurrentCulture);
 
-                            ReferralRulesDesctiptionText = String.Format(
+                            ReferralRulesDescriptionText = String.Format(
                             LocalizationService.GetString("ReferralLabelReferalRulesAbout"),
                             pointsSum, pointsForFriend, pointsForReferrer);
                         }
@@ -186,10 +186,10 @@ namespace Solvavan.Core.ViewModels
 
         #region DataProperties
 
-        public string ReferralRulesDesctiptionText
+        public string ReferralRulesDescriptionText
         {
-            get { return referralRulesDesctiptionText; }
-            set { SetProperty(ref referralRulesDesctiptionText, value, nameof(ReferralRulesDesctiptionText)); }
+            get { return referralRulesDescriptionText; }
+            set { SetProperty(ref referralRulesDescriptionText, value, nameof(ReferralRulesDescriptionText)); }
         }
 
         public string ReferralCode
