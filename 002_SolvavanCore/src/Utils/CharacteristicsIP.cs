@@ -56,9 +56,7 @@ namespace Solvavan.Core.Utils
                         // field and every later one unset.
                         var arrayDat = regex.Match(str).Groups[0].Value.Split('>');
                         var dat = arrayDat[arrayDat.Length - 1];
-                        var dat1 = dat.Substring(0, dat.Length - 2);
-
-                        options.Add(dat1);
+                        options.Add(dat.Substring(0, dat.Length - 2));
                     }
 
                     result.ISP = options[0];
@@ -69,8 +67,7 @@ namespace Solvavan.Core.Utils
 
                     // Keeps the word after the link's leading slash; no match gives an empty Type.
                     var arrDat = r.Match(str).Groups[0].Value.Split('/');
-                    var s = arrDat[arrDat.Length - 1];
-                    result.Type = s;
+                    result.Type = arrDat[arrDat.Length - 1];
 
                     str = wc.DownloadString("https://www.ipqualityscore.com/free-ip-lookup-proxy-vpn-test/lookup/" + IP);
 
@@ -80,15 +77,15 @@ namespace Solvavan.Core.Utils
                     // piece is the score text; no match gives "0".
                     var temp = r.Match(str).Groups[1].Value;
                     var arrtemp = temp.Split('>');
-                    string arrDat2 = "";
+                    string fraudScore = "";
                     if (temp == "")
-                        arrDat2 = "0";
+                        fraudScore = "0";
                     else
-                        arrDat2 = arrtemp[arrtemp.Length - 1];
-                    result.FraudScore = arrDat2;
+                        fraudScore = arrtemp[arrtemp.Length - 1];
+                    result.FraudScore = fraudScore;
 
                     int z = 0;
-                    if (Int32.TryParse(arrDat2, out z))
+                    if (Int32.TryParse(fraudScore, out z))
                     {
                         result.FraudScoreInt = z;
                     }

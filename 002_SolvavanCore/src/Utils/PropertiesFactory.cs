@@ -1,7 +1,7 @@
 /*
  * Collects device and network signals into DTOs. GetGeoInfo gets the public IP from a JSON echo
  * service and passes it to CharacteristicsIP.Check. GetRootInfo runs the package and file checks
- * in CheckS once and caches the result in a static field. GetEmuInfo gathers camera, property and
+ * in CheckRoot once and caches the result in a static field. GetEmuInfo gathers camera, property and
  * sensor data from IDevicePropertiesService on a background task and caches it the same way. Both
  * cached values last for the life of the process.
  */
@@ -74,9 +74,9 @@ namespace Solvavan.Core.Utils
 
             RootInfo = new RootInfoDTO();
 
-            Tuple<bool, string> su = CheckS();
-            RootInfo.HasR = su.Item1;
-            RootInfo.MessageR = su.Item2;
+            Tuple<bool, string> rootCheck = CheckRoot();
+            RootInfo.HasR = rootCheck.Item1;
+            RootInfo.MessageR = rootCheck.Item2;
 
             return RootInfo;
         }
@@ -126,7 +126,7 @@ namespace Solvavan.Core.Utils
         /// Returns a flag that is true when any check is positive, together with the detail text of
         /// every check, joined in order.
         /// </summary>
-        static Tuple<bool, string> CheckS()
+        static Tuple<bool, string> CheckRoot()
         {
             var res = "";
             var packages = new[]

@@ -39,11 +39,11 @@ namespace Solvavan.Core.ViewModels
 
         public AchievementsViewModel(IMvxLogProvider logProvider, 
             IMvxNavigationService navigationService,
-            ISharedDataService sharedDataSerice,
+            ISharedDataService sharedDataService,
             IApiService apiService,
             IMessageService messageService,
             ILocalizationService localizationService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             this.LocalizationService = localizationService;
             this.ApiService = apiService;
@@ -371,7 +371,7 @@ namespace Solvavan.Core.ViewModels
                                 // Reference date for the day labels. Each weekday is turned into a
                                 // real date relative to it, so the culture can supply that date's
                                 // abbreviated name.
-                                var baseSunday = new DateTime(2019, 10, 21);
+                                var baseMonday = new DateTime(2019, 10, 21);
 
                                 foreach (var day in data.CurrentWeekActivity)
                                 {
@@ -418,7 +418,7 @@ namespace Solvavan.Core.ViewModels
                                         // Monday maps to the reference date itself, Tuesday to one
                                         // day later, Saturday to five days later and Sunday to the
                                         // day before.
-                                        var date = baseSunday.AddDays((int)offset - 1);
+                                        var date = baseMonday.AddDays((int)offset - 1);
                                         // The ddd format gives the abbreviated weekday name of
                                         // that date in the current culture, and the DTO is changed
                                         // in place.

@@ -19,8 +19,8 @@ namespace Solvavan.Core.ViewModels
     {
         public ContactUsViewModel(IMvxLogProvider logProvider,
             IMvxNavigationService navigationService,
-            ISharedDataService sharedDataSerice)
-            : base(logProvider, navigationService, sharedDataSerice)
+            ISharedDataService sharedDataService)
+            : base(logProvider, navigationService, sharedDataService)
         {
         }
 

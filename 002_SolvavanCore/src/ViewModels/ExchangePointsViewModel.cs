@@ -38,11 +38,11 @@ namespace Solvavan.Core.ViewModels
 
         public ExchangePointsViewModel(IMvxLogProvider logProvider,
             IMvxNavigationService navigationService,
-            ISharedDataService sharedDataSerice,
+            ISharedDataService sharedDataService,
             ILocalizationService localizationService,
             IApiService apiService,
             IMessageService messageService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             this.LocalizationService = localizationService;
             this.ApiService = apiService;

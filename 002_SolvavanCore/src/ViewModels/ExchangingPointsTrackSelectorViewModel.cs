@@ -32,7 +32,7 @@ namespace Solvavan.Core.ViewModels
 		protected IApiService ApiService { get; private set; }
 		protected IMessageService MessageService { get; private set; }
 
-		public ExchangingPointsTrackSelectorViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, ILocalizationService localizationService, IApiService apiService, IMessageService messageService) : base(logProvider, navigationService, sharedDataSerice)
+		public ExchangingPointsTrackSelectorViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService, ILocalizationService localizationService, IApiService apiService, IMessageService messageService) : base(logProvider, navigationService, sharedDataService)
 		{
 			LocalizationService = localizationService;
 			ApiService = apiService;

@@ -11,7 +11,7 @@ namespace Solvavan.Core.ViewModels
 {
     public class FaqMusicInventoryViewModel : BaseContentViewModel
     {
-        public FaqMusicInventoryViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice) : base(logProvider, navigationService, sharedDataSerice)
+        public FaqMusicInventoryViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService) : base(logProvider, navigationService, sharedDataService)
         {
         }
     }

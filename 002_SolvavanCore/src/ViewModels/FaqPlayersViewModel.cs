@@ -19,7 +19,7 @@ namespace Solvavan.Core.ViewModels
 		private PlayerType player;
 		private bool stateForNotificationInApplication;
 
-		public FaqPlayersViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IPlayerPlatformService playerPlatformService) : base(logProvider, navigationService, sharedDataSerice)
+		public FaqPlayersViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService, IPlayerPlatformService playerPlatformService) : base(logProvider, navigationService, sharedDataService)
 		{
 			PlayerPlatformService = playerPlatformService;
 		}

@@ -16,7 +16,7 @@ namespace Solvavan.Core.ViewModels
 
 		private IMvxAsyncCommand openSpotifyCommand;
 
-		public FaqSootifyViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IPlayerPlatformService playerPlatformService) : base(logProvider, navigationService, sharedDataSerice)
+		public FaqSootifyViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService, IPlayerPlatformService playerPlatformService) : base(logProvider, navigationService, sharedDataService)
 		{
 			PlayerPlatformService = playerPlatformService;
 		}

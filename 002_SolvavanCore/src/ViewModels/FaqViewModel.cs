@@ -18,7 +18,7 @@ namespace Solvavan.Core.ViewModels
     {
         protected virtual IJobService JobService { get; }
 
-		public FaqViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IJobService jobService) : base(logProvider, navigationService, sharedDataSerice)
+		public FaqViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService, IJobService jobService) : base(logProvider, navigationService, sharedDataService)
 		{
 			JobService = jobService;
 		}

@@ -66,11 +66,11 @@ namespace Solvavan.Core.ViewModels
         #region Constructors
 
         public HomeViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService,
-            ISharedDataService sharedDataSerice, IMessageService messageService,
+            ISharedDataService sharedDataService, IMessageService messageService,
             IJobService jobService, IApiService apiService, IDevicePropertiesService devicePropertiesService,
             IDialogService dialogService, ILocalizationService localizationService,
             IPlayerPlatformService playerPlatformService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             JobService = jobService;
             ApiService = apiService;
@@ -224,20 +224,20 @@ namespace Solvavan.Core.ViewModels
                     {
                         // A service with no matching entry in today's durations keeps whatever
                         // progress and limit text it already had.
-                        var platfformToday = responseMain.PlatfromTodayDurations
+                        var platformToday = responseMain.PlatfromTodayDurations
                             .FirstOrDefault(s => s.Platform() == service.Type);
-                        if (platfformToday != null)
+                        if (platformToday != null)
                         {
                             var timeLimitMinutes = 480.0;
                             // Progress is the share of the daily limit still left: with 120
                             // minutes listened today, (480 − 120) / 480 = 0.75, and 480 minutes or
                             // more gives 0, which CheckServicesReady reads as the limit being reached.
-                            var limitProgress = Math.Max(0, (timeLimitMinutes - platfformToday.TodayDurationInMinutes) / timeLimitMinutes);
+                            var limitProgress = Math.Max(0, (timeLimitMinutes - platformToday.TodayDurationInMinutes) / timeLimitMinutes);
                             service.Progress = limitProgress;
                             service.ShowDiagram = true;
                             service.LimitExceededText = string.Format(
                                 LocalizationService.GetString("HomeLimitExceedDesc"),
-                                platfformToday.TimeToNextListeningHoursNonZero);
+                                platformToday.TimeToNextListeningHoursNonZero);
                         }
                     }
 
@@ -245,14 +245,14 @@ namespace Solvavan.Core.ViewModels
 
                     #region Google Play Music Request
 
-                    var responesPlatformListeningRequest =
+                    var platformListeningResponse =
                         await ApiService.GetPlatformListeningStatusAsync(PlayerType.Google);
 
                     // The status string maps to two flags: "completed" clears both, "pending" sets
                     // both, and any other status asks for access without marking it as requested.
-                    if (responesPlatformListeningRequest.Success() && responesPlatformListeningRequest.Value != null)
+                    if (platformListeningResponse.Success() && platformListeningResponse.Value != null)
                     {
-                        switch (responesPlatformListeningRequest.Value.Status)
+                        switch (platformListeningResponse.Value.Status)
                         {
                             case "completed":
                                 SharedData.BindableItemGoogle.IsNeedAccessRequest = false;
@@ -309,7 +309,7 @@ namespace Solvavan.Core.ViewModels
             {
                 if (response.Success() && response.Value != null)
                 {
-                    var listDto = new List<HintItem>();
+                    var hintItems = new List<HintItem>();
                     foreach (var dto in response.Value)
                     {
                         // Each hint's enabled state is stored under a preference named from its
@@ -332,10 +332,10 @@ namespace Solvavan.Core.ViewModels
 
                         // Disabled hints are still added, with untranslated text, so the list
                         // keeps every message the server sent.
-                        listDto.Add(item);
+                        hintItems.Add(item);
                     }
 
-                    SharedData.HintItems = listDto;
+                    SharedData.HintItems = hintItems;
                     SharedData.UpdateHintsUI();
                 }
             }
@@ -383,8 +383,8 @@ namespace Solvavan.Core.ViewModels
             {
                 var settings = CrossSettings.Current;
                 var refDiagDateStr = settings.GetValueOrDefault(refDiagKey, DateTime.MinValue.ToString(refDiagDateTemplate, CultureInfo.InvariantCulture));
-                var refDiadDate = DateTime.ParseExact(refDiagDateStr, refDiagDateTemplate, CultureInfo.InvariantCulture);
-                bool result = DateTime.UtcNow > refDiadDate.AddDays(1);
+                var refDiagDate = DateTime.ParseExact(refDiagDateStr, refDiagDateTemplate, CultureInfo.InvariantCulture);
+                bool result = DateTime.UtcNow > refDiagDate.AddDays(1);
 
                 if (result)
                     CrossSettings.Current.AddOrUpdateValue(refDiagKey, DateTime.UtcNow.ToString(refDiagDateTemplate, CultureInfo.InvariantCulture));

@@ -41,9 +41,9 @@ namespace Solvavan.Core.ViewModels
 
         protected IMessageService MessageService { get; private set; }
 
-        public LeaderboardViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, IJobService jobService,
+        public LeaderboardViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService, IJobService jobService,
             ILocalizationService localizationService, IApiService apiService, IMessageService messageService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             LocalizationService = localizationService;
             ApiService = apiService;

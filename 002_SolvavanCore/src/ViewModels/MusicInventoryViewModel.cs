@@ -1,6 +1,6 @@
 /*
  * Shows the artist's streamed tracks, lets the user submit a track link, and opens the help screen
- * or the points exchange screen. Initialize and AddSongCommand both call LoadPromoHistoryItems.
+ * or the points exchange screen. Initialize and AddSongCommand both call LoadMusicInventoryItems.
  * That method replaces MusicInventoryItems wholesale and uses EmptyText to describe the loading,
  * empty or failed state. Expanded and TrackURL hold the state of the add-track input.
  */
@@ -25,9 +25,9 @@ namespace Solvavan.Core.ViewModels
         protected IApiService ApiService { get; private set; }
         protected IMessageService MessageService { get; private set; }
 
-        public MusicInventoryViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice,
+        public MusicInventoryViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService,
             ILocalizationService localizationService, IApiService apiService, IMessageService messageService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             LocalizationService = localizationService;
             ApiService = apiService;
@@ -38,7 +38,7 @@ namespace Solvavan.Core.ViewModels
         public override async Task Initialize()
         {
             await base.Initialize();
-            await LoadPromoHistoryItems();
+            await LoadMusicInventoryItems();
 
         }
 
@@ -48,7 +48,7 @@ namespace Solvavan.Core.ViewModels
         /// the loading text. Returns true only when a value arrived. An exception leaves the
         /// previous list in place, shows the unknown-error text and returns false.
         /// </summary>
-        protected async Task<bool> LoadPromoHistoryItems()
+        protected async Task<bool> LoadMusicInventoryItems()
         {
             return await Task.Run(async () =>
             {
@@ -107,7 +107,7 @@ namespace Solvavan.Core.ViewModels
                     {
                         Uris = new string[] { TrackURL }
                     });
-                    await LoadPromoHistoryItems();
+                    await LoadMusicInventoryItems();
                 }
             }));
 

@@ -68,14 +68,14 @@ namespace Solvavan.Core.ViewModels
 
         public OnboardingViewModel(IMvxLogProvider logProvider,
             IMvxNavigationService navigationService,
-            ISharedDataService sharedDataSerice,
+            ISharedDataService sharedDataService,
             ILocalizationService localizationService,
             IApiService apiService,
             IMessageService messageService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             CurrentItem = 0;
-            _sharedDataService = sharedDataSerice;
+            _sharedDataService = sharedDataService;
 
             // The slide captions are literal English strings and are not looked up through the
             // localization service.

@@ -91,12 +91,12 @@ namespace Solvavan.Core.ViewModels
 
         public ProfileViewModel(IMvxLogProvider logProvider,
             IMvxNavigationService navigationService, 
-            ISharedDataService sharedDataSerice, 
+            ISharedDataService sharedDataService, 
             ILocalizationService localizationService,
             IApiService apiService,
             IMessageService messageService,
             IDialogService dialogService)
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             LocalizationService = localizationService;
             ApiService = apiService;

@@ -51,12 +51,12 @@ namespace Solvavan.Core.ViewModels
         public PromoHistoryViewModel(
             IMvxLogProvider logProvider, 
             IMvxNavigationService navigationService, 
-            ISharedDataService sharedDataSerice,
+            ISharedDataService sharedDataService,
             ILocalizationService localizationService,
             IApiService apiService,
             IMessageService messageService
             )
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             LocalizationService = localizationService;
             ApiService = apiService;

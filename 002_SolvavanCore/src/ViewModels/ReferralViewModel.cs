@@ -1,6 +1,6 @@
 /*
  * Loads the user's referral code, share link, referred users and the bonus amounts behind the
- * referral rules, then lets the user copy the code or share the link. LoadMainInfo awaits the
+ * referral rules, then lets the user copy the code or share the link. LoadReferralInfo awaits the
  * referral request and then the bonus request. It fills the bound properties only when both
  * succeed with values, and shows a toast otherwise. The copy and share commands do nothing while
  * ReferralCode or ReferralLink is empty, so they have no effect before loading finishes or after
@@ -65,13 +65,13 @@ namespace Solvavan.Core.ViewModels
         public ReferralViewModel(
             IMvxLogProvider logProvider,
             IMvxNavigationService navigationService, 
-            ISharedDataService sharedDataSerice,
+            ISharedDataService sharedDataService,
             ILocalizationService localizationService,
             IApiService apiService,
             IMessageService messageService,
             IJobService jobService
             )
-            : base(logProvider, navigationService, sharedDataSerice)
+            : base(logProvider, navigationService, sharedDataService)
         {
             LocalizationService = localizationService;
             ApiService = apiService;
@@ -88,7 +88,7 @@ namespace Solvavan.Core.ViewModels
             await base.Initialize();
 
             // start getting data from internet
-            await LoadMainInfo().ConfigureAwait(false);
+            await LoadReferralInfo().ConfigureAwait(false);
         }
 
         #endregion
@@ -100,7 +100,7 @@ namespace Solvavan.Core.ViewModels
         /// Exceptions, such as one from a null ReferralUsers list in the loop, are caught, show
         /// the unknown-error toast and return false.
         /// </summary>
-        protected async Task<bool> LoadMainInfo()
+        protected async Task<bool> LoadReferralInfo()
         {
             return await Task.Run(async () =>
             {

@@ -38,11 +38,11 @@ namespace Solvavan.Core.ViewModels
         public SettingsViewModel(
             IMvxLogProvider logProvider,
             IMvxNavigationService navigationService,
-            ISharedDataService sharedDataSerice,
+            ISharedDataService sharedDataService,
             IDialogService dialogService,
             ILocalizationService localizationService
             )
-           : base(logProvider, navigationService, sharedDataSerice)
+           : base(logProvider, navigationService, sharedDataService)
         {
             DialogService = dialogService;
             LocalizationService = localizationService;

@@ -127,8 +127,8 @@ namespace Solvavan.Core.ViewModels
             "#4a90e2"
         };
 
-        public StatisticsViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice, ILocalizationService localizationService, IApiService apiService, IMessageService messageService)
-            : base(logProvider, navigationService, sharedDataSerice)
+        public StatisticsViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService, ILocalizationService localizationService, IApiService apiService, IMessageService messageService)
+            : base(logProvider, navigationService, sharedDataService)
         {
             this.LocalizationService = localizationService;
             this.ApiService = apiService;

@@ -19,8 +19,8 @@ namespace Solvavan.Core.ViewModels.Base
     /// </summary>
     public abstract class BaseContentViewModel<TParameter> : BaseContentViewModel, IMvxViewModel<TParameter>
     {
-        protected BaseContentViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice)
-            : base(logProvider, navigationService, sharedDataSerice)
+        protected BaseContentViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService)
+            : base(logProvider, navigationService, sharedDataService)
         {
         }
 
@@ -32,17 +32,17 @@ namespace Solvavan.Core.ViewModels.Base
         private IMvxAsyncCommand menuCommand;
         private IMvxAsyncCommand homeCommand;
 
-        protected virtual ISharedDataService SharedDataSerice { get; }
+        protected virtual ISharedDataService SharedDataService { get; }
 
         /// <summary>
         /// Null when no shared data service was given.
         /// </summary>
-        public SharedCoreData SharedData => this.SharedDataSerice?.SharedData;
+        public SharedCoreData SharedData => this.SharedDataService?.SharedData;
 
-        public BaseContentViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataSerice)
+        public BaseContentViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService, ISharedDataService sharedDataService)
             : base(logProvider, navigationService)
         {
-            this.SharedDataSerice = sharedDataSerice;
+            this.SharedDataService = sharedDataService;
 
             // Uses the runtime type, so a StatisticsViewModel reports
             // "page_open_StatisticsViewModel" rather than the base class name.
