@@ -56,7 +56,7 @@ namespace Solvavan.Core.Services
         /// </summary>
         private IDevicePropertiesService DevicePropertiesService => Mvx.IoCProvider.Resolve<IDevicePropertiesService>();
 
-        private static string Get(string key) => CrossSettings.Current.GetValueOrDefault(key, (string)null);
+        private static string Get(string key) => CrossSettings.Current.GetValueOrDefault(key, null);
 
         public void Clear()
         {

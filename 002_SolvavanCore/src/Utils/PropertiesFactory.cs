@@ -101,8 +101,7 @@ namespace Solvavan.Core.Utils
 
                     var propertiesService = Mvx.IoCProvider.Resolve<IDevicePropertiesService>();
 
-                    var cameraCount = propertiesService.GetCameraCount();
-                    info.CameraCount = cameraCount + "";
+                    info.CameraCount = propertiesService.GetCameraCount() + "";
 
                     info.AdbProperties = propertiesService.GetPropsAll();
 

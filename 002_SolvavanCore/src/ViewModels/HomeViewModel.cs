@@ -353,9 +353,7 @@ namespace Solvavan.Core.ViewModels
                 foreach (var service in SharedData.SoundServiceItems)
                 {
                     // A service whose player is not ready shows its FAQ entry instead.
-                    bool isViewFAQ = !PlayerPlatformService.CheckPlayerReady(service.Type);
-
-                    service.IsViewFAQ = isViewFAQ;
+                    service.IsViewFAQ = !PlayerPlatformService.CheckPlayerReady(service.Type);
 
                     // Only a progress of exactly 0 counts as the limit reached; the property is
                     // written only when the value changes.

@@ -72,8 +72,7 @@ namespace Solvavan.Core.ViewModels
                      {
                          // The integer from the view is cast straight to LeaderboardType, so the
                          // view must send the enum's numeric values.
-                         var selectedPeriod = (LeaderboardType)period;
-                         await ShowLeaderboard(selectedPeriod);
+                         await ShowLeaderboard((LeaderboardType)period);
                      }));
 
         public User CurrentUser

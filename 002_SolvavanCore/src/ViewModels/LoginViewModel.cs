@@ -355,9 +355,8 @@ namespace Solvavan.Core.ViewModels
                      }
 
                  }
-                 catch (GoogleAuthenticateException gAEx)
+                 catch (GoogleAuthenticateException)
                  {
-                     var mes = gAEx.Message;
                      MessageService.ShowToast(LocalizationService.GetString("AuthGoogleCanceled"));
                  }
                  catch (Exception)

@@ -93,8 +93,7 @@ namespace Solvavan.Core.ViewModels
                         // command without showing a dialog.
                         try
                         {
-                            var newLangKey = SelectedLanguage.Locale;
-                            DialogService.ShowChangeLanguageDialog(newLangKey);
+                            DialogService.ShowChangeLanguageDialog(SelectedLanguage.Locale);
                         }
                         catch { }
                     });
